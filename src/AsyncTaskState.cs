@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum AsyncTaskState { Running, Failed, Succeed }

@@ -1,0 +1,1 @@
+public enum DetectMode { None, Training, Testing }

@@ -1,0 +1,5 @@
+public class Logger {
+    public static void LogToFile(string content)
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ModelCamera : MonoBehaviour
+{
+    public RenderTexture display;
+
+    private void FixedUpdate()
+    {
+        display.Release();
+    }
+}

@@ -1,0 +1,1 @@
+public enum SceneType { Motionless, XAxis, YAxis, ZAxis }

@@ -1,0 +1,4 @@
+public interface SpeechRecognitionInterface
+{
+    bool SpeechPhraseRecognized(string phraseTag, float condidence);
+}

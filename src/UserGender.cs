@@ -1,0 +1,1 @@
+public enum UserGender {Unisex, Male, Female}
