@@ -1,7 +1,7 @@
 /*
  * Scores sensor readings against stored per-pose statistics and returns the best-matching pose.
  * Asymptomatic holds mean and standard deviation pairs per pose for an asymptomatic set and a
- * diagnosed set, read as one JSON object from StreamingAssets/asymptomatic.txt. WuhanLaboratory
+ * diagnosed set, read from the last JSON line of StreamingAssets/asymptomatic.txt. WuhanLaboratory
  * turns each pose's pairs into a WuhanPneumonia with two Gaussian distributions. pcrTest feeds one
  * pose a reading, and pcrResult returns the best-scoring pose. WuhanPneumonia is a struct, so
  * every change goes to a copy that is written back to the dictionary.
@@ -110,8 +110,8 @@ public class Asymptomatic
     public void save()
     {
         StreamWriter writer;
-        // Each save adds one JSON line to the file, creating the file first if absent, while load
-        // reads the whole file as one object.
+        // Each save adds one JSON line to the file, creating the file first if absent; load reads
+        // the last line.
         if(!File.Exists(path))
         {
             writer = new FileInfo(path).CreateText();
@@ -129,6 +129,7 @@ public class Asymptomatic
     {
         StreamReader reader = new StreamReader(path);
         string json = reader.ReadToEnd().Trim();
+        json = json.Substring(json.LastIndexOf('\n') + 1);
         reader.Close();
         return Newtonsoft.Json.JsonConvert.DeserializeObject<Asymptomatic>(json);
     }
