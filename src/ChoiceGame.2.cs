@@ -25,11 +25,11 @@ public partial class ChoiceGame : GameManager
 
         if (Input.GetKeyDown(KeyCode.R))
         {
-            View.onMoving("right"); // 主番移动。
+            View.onMoving.Invoke("right"); // 主番移动。
         }
         else if (Input.GetKeyDown(KeyCode.L))
         {
-            View.onMoving("left"); // 主番移动。
+            View.onMoving.Invoke("left"); // 主番移动。
 
         }
         if (Input.GetKeyDown(KeyCode.W))
@@ -101,7 +101,7 @@ public partial class ChoiceGame : GameManager
     {
         log();
         // 提早初始化背景，确保摄像头的图像不会在游戏开始前展示给被试。
-        View.onChangeSprite(EView.Background, config.background_image);
+        View.onChangeSprite.Invoke(EView.Background, config.background_image);
         ROUND = question.getTotalRound();
         log($"ROUND: {ROUND}, NUMBER: {listToString(question.getTotalNumber())}");
         total_time = 0;
@@ -121,7 +121,7 @@ public partial class ChoiceGame : GameManager
             number = 0;
 
             // block game to show images on screen
-            if (config.scene_type != SceneType.None &&
+            if (config.scene_type != SceneType.Motionless &&
                 config.scene_images.Count >= round + 1)
             {
                 is_blocking = true;
@@ -148,28 +148,28 @@ public partial class ChoiceGame : GameManager
 
                 // question
                 var ques = question.getChoice(round, number);
-                View.onSwitchSprite(EView.TopScroll, "on");
-                View.onChangeSprite(EView.TopScroll, ques.Item1.question);
+                View.onSwitchSprite.Invoke(EView.TopScroll, "on");
+                View.onChangeSprite.Invoke(EView.TopScroll, ques.Item1.question);
                 yield return timeBuffer(config.question_buffer_time);
                 // choice
-                View.onSwitchSprite(EView.LeftScroll, "on");
-                View.onSwitchSprite(EView.RightScroll, "on");
-                View.onChangeSprite(EView.LeftScroll, ques.Item1.left);
-                View.onChangeSprite(EView.RightScroll, ques.Item1.right);
+                View.onSwitchSprite.Invoke(EView.LeftScroll, "on");
+                View.onSwitchSprite.Invoke(EView.RightScroll, "on");
+                View.onChangeSprite.Invoke(EView.LeftScroll, ques.Item1.left);
+                View.onChangeSprite.Invoke(EView.RightScroll, ques.Item1.right);
                 if (config.scene_type == SceneType.ZAxis)
                 {
-                    View.onLocateSprite(EView.LeftScroll, SubView.left_scroll_zaxis);
-                    View.onLocateSprite(EView.RightScroll, SubView.right_scroll_zaxis);
-                    View.onSizeSprite(EView.LeftScroll, View.scroll_zaxis_szie);
-                    View.onSizeSprite(EView.RightScroll, View.scroll_zaxis_szie);
+                    View.onLocateSprite.Invoke(EView.LeftScroll, SubView.left_scroll_zaxis);
+                    View.onLocateSprite.Invoke(EView.RightScroll, SubView.right_scroll_zaxis);
+                    View.onSizeSprite.Invoke(EView.LeftScroll, View.scroll_zaxis_szie);
+                    View.onSizeSprite.Invoke(EView.RightScroll, View.scroll_zaxis_szie);
 
                 }
                 else
                 {
-                    View.onLocateSprite(EView.LeftScroll, View.left_scroll_origin);
-                    View.onLocateSprite(EView.RightScroll, View.right_scroll_origin);
-                    View.onSizeSprite(EView.LeftScroll, View.scroll_origin_szie);
-                    View.onSizeSprite(EView.RightScroll, View.scroll_origin_szie);
+                    View.onLocateSprite.Invoke(EView.LeftScroll, View.left_scroll_origin);
+                    View.onLocateSprite.Invoke(EView.RightScroll, View.right_scroll_origin);
+                    View.onSizeSprite.Invoke(EView.LeftScroll, View.scroll_origin_szie);
+                    View.onSizeSprite.Invoke(EView.RightScroll, View.scroll_origin_szie);
 
                 }
 
@@ -223,7 +223,7 @@ public partial class ChoiceGame : GameManager
                     yield return new WaitForSeconds(Time.deltaTime);
                 }
             }
-            if (config.scene_type != SceneType.None)
+            if (config.scene_type != SceneType.Motionless)
             {
                 subview.destoryComponents();
             }
@@ -233,19 +233,19 @@ public partial class ChoiceGame : GameManager
             if (isSuccess())
             {
                 log($"round_scores: {round_scores}, round: {round}, number: {number}");
-                View.onSwitchSprite(EView.Success, "on");
+                View.onSwitchSprite.Invoke(EView.Success, "on");
                 am.modifyVolumn(config.success_vol);
                 am.play(config.success_music);
             }
             else
             {
-                View.onSwitchSprite(EView.Fail, "on");
+                View.onSwitchSprite.Invoke(EView.Fail, "on");
                 am.modifyVolumn(config.fail_vol);
                 am.play(config.fail_music);
             }
             yield return timeBuffer(config.feedback_dislay_time);
-            View.onSwitchSprite(EView.Success, "off");
-            View.onSwitchSprite(EView.Fail, "off");
+            View.onSwitchSprite.Invoke(EView.Success, "off");
+            View.onSwitchSprite.Invoke(EView.Fail, "off");
             am.fadeOut();
 
             // wait for next round
@@ -318,18 +318,18 @@ public partial class ChoiceGame : GameManager
     {
         if (selection.Equals("left"))
         {
-            View.onSwitchSprite(EView.LeftScroll, "off");
+            View.onSwitchSprite.Invoke(EView.LeftScroll, "off");
             log("Close left option UI.");
             if (config.is_movable)
             {
                 // 移动相关操作。
                 switch (config.scene_type)
                 {
-                    case SceneType.None:
-                        View.onMoving("left"); // 主番移动。
+                    case SceneType.Motionless:
+                        View.onMoving.Invoke("left"); // 主番移动。
                         break;
                     case SceneType.ZAxis:
-                        View.onMoving("left");
+                        View.onMoving.Invoke("left");
                         subview.forwardZTrack();
                         if (config.hide_subview) subview.hide();
                         break;
@@ -339,18 +339,18 @@ public partial class ChoiceGame : GameManager
         }
         else if (selection.Equals("right"))
         {
-            View.onSwitchSprite(EView.RightScroll, "off");
+            View.onSwitchSprite.Invoke(EView.RightScroll, "off");
             log("Close right option UI.");
             if (config.is_movable)
             {
                 // 移动相关操作。
                 switch (config.scene_type)
                 {
-                    case SceneType.None:
-                        View.onMoving("right"); // 主番移动。
+                    case SceneType.Motionless:
+                        View.onMoving.Invoke("right"); // 主番移动。
                         break;
                     case SceneType.ZAxis:
-                        View.onMoving("right"); // 主番移动。
+                        View.onMoving.Invoke("right"); // 主番移动。
                         subview.forwardZTrack();
                         if (config.hide_subview) subview.hide();
                         break;
@@ -381,38 +381,38 @@ public partial class ChoiceGame : GameManager
 
     IEnumerator correctFeedbackDefault(string anchor = "")
     {
-        View.onSwitchSprite(EView.Correct, "on");
+        View.onSwitchSprite.Invoke(EView.Correct, "on");
         am.modifyVolumn(config.correct_vol);
         am.play(config.correct_music);
         yield return timeBuffer(config.feedback_buffer_time);
-        View.onSwitchSprite(EView.Correct, "off");
+        View.onSwitchSprite.Invoke(EView.Correct, "off");
     }
 
     IEnumerator wrongFeedbackDefault(string anchor = "")
     {
-        View.onSwitchSprite(EView.Wrong, "on");
+        View.onSwitchSprite.Invoke(EView.Wrong, "on");
         am.modifyVolumn(config.wrong_vol);
         am.play(config.wrong_music);
         yield return timeBuffer(config.feedback_buffer_time);
-        View.onSwitchSprite(EView.Wrong, "off");
+        View.onSwitchSprite.Invoke(EView.Wrong, "off");
     }
 
     IEnumerator afterFeedbackDefault(string anchor = "")
     {
         // turn off all img      
-        View.onSwitchSprite(EView.TopScroll, "off");
-        View.onSwitchSprite(EView.LeftScroll, "off");
-        View.onSwitchSprite(EView.RightScroll, "off");
+        View.onSwitchSprite.Invoke(EView.TopScroll, "off");
+        View.onSwitchSprite.Invoke(EView.LeftScroll, "off");
+        View.onSwitchSprite.Invoke(EView.RightScroll, "off");
         am.stop();
 
         switch (config.scene_type)
         {
-            case SceneType.None:
-                if (config.is_movable) View.onMoving("center");
+            case SceneType.Motionless:
+                if (config.is_movable) View.onMoving.Invoke("center");
                 break;
             case SceneType.ZAxis:
                 subview.forwardZTrack();
-                if (config.is_movable) View.onMoving("center");
+                if (config.is_movable) View.onMoving.Invoke("center");
                 if (config.hide_subview) subview.hide();
                 break;
 

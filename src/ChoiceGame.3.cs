@@ -26,8 +26,8 @@ public partial class ChoiceGame : GameManager
         wrongFeedback = wrongFeedbackMemoryStrategy;
         timeIsUpFeedback = timeIsUpFeedbackMemoryStrategy;
         afterFeedback = afterFeedbackMemoryStrategy;
-        CustomizationView.onActiveCustomizationView(Customization.MemoryStrategy.ToString());
-        CustomizationView.onLocateGameObject(EView.TopScrollSub1, new Vector3(360, 0, 0));
+        CustomizationView.onActiveCustomizationView.Invoke(Customization.MemoryStrategy.ToString());
+        CustomizationView.onLocateGameObject.Invoke(EView.TopScrollSub1, new Vector3(360, 0, 0));
     }
 
     public IEnumerator gamePlayingMemoryStrategy(string anchor = "")
@@ -38,7 +38,7 @@ public partial class ChoiceGame : GameManager
         // guarantee that the GameObject of Camera has be awake.
         yield return new WaitForSeconds(Time.deltaTime);
         // 提早初始化背景，确保摄像头的图像不会在游戏开始前展示给被试。
-        View.onChangeSprite(EView.Background, config.background_image);
+        View.onChangeSprite.Invoke(EView.Background, config.background_image);
         ROUND = question.getTotalRound();
         log($"ROUND: {ROUND}, NUMBER: {listToString(question.getTotalNumber())}");
         total_time = 0;
@@ -87,17 +87,17 @@ public partial class ChoiceGame : GameManager
                 }
 
                 // question
-                View.onSwitchSprite(EView.TopScroll, "on");
-                CustomizationView.onSwitchSprite(EView.TopScrollSub1, "on");
-                View.onChangeSprite(EView.TopScroll, ques.Item1.question);
-                CustomizationView.onChangeSprite(EView.TopScrollSub1, (Resources.Load<Sprite>($"Apple/{CustomizationData.game_int["target"]}")));
+                View.onSwitchSprite.Invoke(EView.TopScroll, "on");
+                CustomizationView.onSwitchSprite.Invoke(EView.TopScrollSub1, "on");
+                View.onChangeSprite.Invoke(EView.TopScroll, ques.Item1.question);
+                CustomizationView.onChangeSprite.Invoke(EView.TopScrollSub1, (Resources.Load<Sprite>($"Apple/{CustomizationData.game_int["target"]}")));
                 yield return timeBuffer(config.question_buffer_time);
                 // choice
-                View.onSwitchSprite(EView.LeftScroll, "on");
-                View.onSwitchSprite(EView.RightScroll, "on");
+                View.onSwitchSprite.Invoke(EView.LeftScroll, "on");
+                View.onSwitchSprite.Invoke(EView.RightScroll, "on");
                 // Only for Apple
-                View.onChangeSprite(EView.LeftScroll, (Resources.Load<Sprite>($"Apple/{CustomizationData.game_int["left"]}")));
-                View.onChangeSprite(EView.RightScroll, (Resources.Load<Sprite>($"Apple/{CustomizationData.game_int["right"]}")));
+                View.onChangeSprite.Invoke(EView.LeftScroll, (Resources.Load<Sprite>($"Apple/{CustomizationData.game_int["left"]}")));
+                View.onChangeSprite.Invoke(EView.RightScroll, (Resources.Load<Sprite>($"Apple/{CustomizationData.game_int["right"]}")));
 
 
 
@@ -180,19 +180,19 @@ public partial class ChoiceGame : GameManager
             if (isSuccess())
             {
                 log($"success: {round_scores}, number: {number}");
-                View.onSwitchSprite(EView.Success, "on");
+                View.onSwitchSprite.Invoke(EView.Success, "on");
                 am.modifyVolumn(config.success_vol);
                 am.play(config.success_music);
             }
             else
             {
-                View.onSwitchSprite(EView.Fail, "on");
+                View.onSwitchSprite.Invoke(EView.Fail, "on");
                 am.modifyVolumn(config.fail_vol);
                 am.play(config.fail_music);
             }
             yield return timeBuffer(config.feedback_dislay_time);
-            View.onSwitchSprite(EView.Success, "off");
-            View.onSwitchSprite(EView.Fail, "off");
+            View.onSwitchSprite.Invoke(EView.Success, "off");
+            View.onSwitchSprite.Invoke(EView.Fail, "off");
 
 
             // wait for next round
@@ -254,12 +254,12 @@ public partial class ChoiceGame : GameManager
     {
         if (selection == "left")
         {
-            View.onSwitchSprite(EView.LeftScroll, "off");
+            View.onSwitchSprite.Invoke(EView.LeftScroll, "off");
             log("Close left option UI.");
         }
         else
         {
-            View.onSwitchSprite(EView.RightScroll, "off");
+            View.onSwitchSprite.Invoke(EView.RightScroll, "off");
             log("Close right option UI.");
         }
 
@@ -303,10 +303,10 @@ public partial class ChoiceGame : GameManager
     IEnumerator afterFeedbackMemoryStrategy(string anchor = "")
     {
         // turn off all img      
-        View.onSwitchSprite(EView.TopScroll, "off");
-        CustomizationView.onSwitchSprite(EView.TopScrollSub1, "off");
-        View.onSwitchSprite(EView.LeftScroll, "off");
-        View.onSwitchSprite(EView.RightScroll, "off");
+        View.onSwitchSprite.Invoke(EView.TopScroll, "off");
+        CustomizationView.onSwitchSprite.Invoke(EView.TopScrollSub1, "off");
+        View.onSwitchSprite.Invoke(EView.LeftScroll, "off");
+        View.onSwitchSprite.Invoke(EView.RightScroll, "off");
         am.stop();
         yield return timeBuffer(config.after_feedback_buffer_time);
 

@@ -23,8 +23,8 @@ public partial class ChoiceGame : GameManager
         wrongFeedback = wrongFeedbackBacktoStone;
         afterFeedback = afterFeedbackBacktoStone;
         timeIsUpFeedback = timeIsUpFeedbackBacktoStone;
-        CustomizationView.onActiveCustomizationView(Customization.BacktoStone.ToString());
-        CustomizationView.onLocateGameObject(EView.TopScrollSub1, new Vector3(360, 0, 0));
+        CustomizationView.onActiveCustomizationView.Invoke(Customization.BacktoStone.ToString());
+        CustomizationView.onLocateGameObject.Invoke(EView.TopScrollSub1, new Vector3(360, 0, 0));
     }
 
     public IEnumerator gamePlayingBacktoStone(string anchor = "")
@@ -32,7 +32,7 @@ public partial class ChoiceGame : GameManager
 
         log();
         // 提早初始化背景，确保摄像头的图像不会在游戏开始前展示给被试。
-        View.onChangeSprite(EView.Background, config.background_image);
+        View.onChangeSprite.Invoke(EView.Background, config.background_image);
         ROUND = question.getTotalRound();
         log($"ROUND: {ROUND}, NUMBER: {listToString(question.getTotalNumber())}");
         total_time = 0;
@@ -65,18 +65,18 @@ public partial class ChoiceGame : GameManager
 
                     // question
                     var ques = question.getChoice(round, number);
-                    View.onSwitchSprite(EView.TopScroll, "on");
-                    View.onChangeSprite(EView.TopScroll, ques.Item1.question);
+                    View.onSwitchSprite.Invoke(EView.TopScroll, "on");
+                    View.onChangeSprite.Invoke(EView.TopScroll, ques.Item1.question);
                     yield return timeBuffer(config.question_buffer_time);
                     // choice
-                    View.onSwitchSprite(EView.LeftScroll, "on");
-                    View.onSwitchSprite(EView.RightScroll, "on");
-                    View.onChangeSprite(EView.LeftScroll, ques.Item1.left);
-                    View.onChangeSprite(EView.RightScroll, ques.Item1.right);
-                    View.onLocateSprite(EView.LeftScroll, SubView.left_scroll_zaxis);
-                    View.onLocateSprite(EView.RightScroll, SubView.right_scroll_zaxis);
-                    View.onSizeSprite(EView.LeftScroll, View.scroll_zaxis_szie);
-                    View.onSizeSprite(EView.RightScroll, View.scroll_zaxis_szie);
+                    View.onSwitchSprite.Invoke(EView.LeftScroll, "on");
+                    View.onSwitchSprite.Invoke(EView.RightScroll, "on");
+                    View.onChangeSprite.Invoke(EView.LeftScroll, ques.Item1.left);
+                    View.onChangeSprite.Invoke(EView.RightScroll, ques.Item1.right);
+                    View.onLocateSprite.Invoke(EView.LeftScroll, SubView.left_scroll_zaxis);
+                    View.onLocateSprite.Invoke(EView.RightScroll, SubView.right_scroll_zaxis);
+                    View.onSizeSprite.Invoke(EView.LeftScroll, View.scroll_zaxis_szie);
+                    View.onSizeSprite.Invoke(EView.RightScroll, View.scroll_zaxis_szie);
 
 
                     // Update NUI information
@@ -151,19 +151,19 @@ public partial class ChoiceGame : GameManager
             if (isSuccess())
             {
                 log($"round_scores: {round_scores}, round: {round}, number: {number}");
-                View.onSwitchSprite(EView.Success, "on");
+                View.onSwitchSprite.Invoke(EView.Success, "on");
                 am.modifyVolumn(config.success_vol);
                 am.play(config.success_music);
             }
             else
             {
-                View.onSwitchSprite(EView.Fail, "on");
+                View.onSwitchSprite.Invoke(EView.Fail, "on");
                 am.modifyVolumn(config.fail_vol);
                 am.play(config.fail_music);
             }
             yield return timeBuffer(config.feedback_dislay_time);
-            View.onSwitchSprite(EView.Success, "off");
-            View.onSwitchSprite(EView.Fail, "off");
+            View.onSwitchSprite.Invoke(EView.Success, "off");
+            View.onSwitchSprite.Invoke(EView.Fail, "off");
             am.fadeOut();
 
             // wait for next round
@@ -184,13 +184,13 @@ public partial class ChoiceGame : GameManager
         var is_last_number = (number == NUMBER);
         if (anchor.Equals("False"))
         {
-            View.onSwitchSprite(EView.Wrong, "on");
+            View.onSwitchSprite.Invoke(EView.Wrong, "on");
             am.modifyVolumn(config.wrong_vol);
             am.play(config.wrong_music);
 
             yield return timeBuffer(config.feedback_buffer_time); //反馈效果持续时间
 
-            View.onSwitchSprite(EView.Wrong, "off");
+            View.onSwitchSprite.Invoke(EView.Wrong, "off");
         }
         else
         {
@@ -204,20 +204,20 @@ public partial class ChoiceGame : GameManager
 
     IEnumerator afterSelectionBacktoStone(string selection)
     {
-        View.onSwitchSprite(EView.LeftScroll, "off");
-        View.onSwitchSprite(EView.RightScroll, "off");
+        View.onSwitchSprite.Invoke(EView.LeftScroll, "off");
+        View.onSwitchSprite.Invoke(EView.RightScroll, "off");
 
 
         subview.forwardZTrack();
         if (selection == "left")
         {
-            View.onSwitchSprite(EView.LeftScroll, "off");
+            View.onSwitchSprite.Invoke(EView.LeftScroll, "off");
             log("Close left option UI.");
 
         }
         else
         {
-            View.onSwitchSprite(EView.RightScroll, "off");
+            View.onSwitchSprite.Invoke(EView.RightScroll, "off");
             log("Close right option UI.");
         }
 
@@ -225,11 +225,11 @@ public partial class ChoiceGame : GameManager
         {
             if (selection.Equals("left"))
             {
-                View.onMoving("left"); // 主番移动。
+                View.onMoving.Invoke("left"); // 主番移动。
             }
             else if (selection.Equals("right"))
             {
-                View.onMoving("right"); // 主番移动。
+                View.onMoving.Invoke("right"); // 主番移动。
             }
         }
 
@@ -254,13 +254,13 @@ public partial class ChoiceGame : GameManager
     {
         if (anchor.Equals("False"))
         {
-            View.onSwitchSprite(EView.Correct, "on");
+            View.onSwitchSprite.Invoke(EView.Correct, "on");
             subview.forwardZTrack();
-            View.onMoving("center"); // Return home.
+            View.onMoving.Invoke("center"); // Return home.
             am.modifyVolumn(config.correct_vol);
             am.play(config.correct_music);
             yield return timeBuffer(config.feedback_buffer_time);
-            View.onSwitchSprite(EView.Correct, "off");
+            View.onSwitchSprite.Invoke(EView.Correct, "off");
         }
         else
         {
@@ -272,13 +272,13 @@ public partial class ChoiceGame : GameManager
     {
         if (anchor.Equals("False"))
         {
-            View.onSwitchSprite(EView.Wrong, "on");
+            View.onSwitchSprite.Invoke(EView.Wrong, "on");
             subview.backwardZTrack();
-            View.onMoving("center"); // Return home.
+            View.onMoving.Invoke("center"); // Return home.
             am.modifyVolumn(config.wrong_vol);
             am.play(config.wrong_music);
             yield return timeBuffer(config.feedback_buffer_time);
-            View.onSwitchSprite(EView.Wrong, "off");
+            View.onSwitchSprite.Invoke(EView.Wrong, "off");
         }
         else
         {
@@ -290,10 +290,10 @@ public partial class ChoiceGame : GameManager
     IEnumerator afterFeedbackBacktoStone(string anchor = "")
     {
         // turn off all img      
-        View.onSwitchSprite(EView.TopScroll, "off");
-        CustomizationView.onSwitchSprite(EView.TopScrollSub1, "off");
-        View.onSwitchSprite(EView.LeftScroll, "off");
-        View.onSwitchSprite(EView.RightScroll, "off");
+        View.onSwitchSprite.Invoke(EView.TopScroll, "off");
+        CustomizationView.onSwitchSprite.Invoke(EView.TopScrollSub1, "off");
+        View.onSwitchSprite.Invoke(EView.LeftScroll, "off");
+        View.onSwitchSprite.Invoke(EView.RightScroll, "off");
         am.stop();
         yield return timeBuffer(config.after_feedback_buffer_time);
 

@@ -348,8 +348,8 @@ public class ConfigEditor : ModGameEditor {
     }
 
     void updateUISettingsBySceneType(SceneType scene_type){
-        n_forward_input.transform.parent.gameObject.SetActive(scene_type != SceneType.XYAxis);
-        is_hide_subview.transform.parent.gameObject.SetActive(scene_type != SceneType.XYAxis);
+        n_forward_input.transform.parent.gameObject.SetActive(scene_type != SceneType.Motionless);
+        is_hide_subview.transform.parent.gameObject.SetActive(scene_type != SceneType.Motionless);
         is_movable.transform.parent.gameObject.SetActive(scene_type == SceneType.ZAxis);
         sp.setSceneType(scene_type);
     }

@@ -7,11 +7,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-[System.Serializable] public class StringEvent : UnityEvent<string> { }
-[System.Serializable] public class ViewSpriteEvent : UnityEvent<EView, Sprite> { }
-[System.Serializable] public class ViewStringEvent : UnityEvent<EView, string> { }
-[System.Serializable] public class ViewVector3Event : UnityEvent<EView, Vector3> { }
-
 public class CustomizationView : MonoBehaviour
 {
     public static StringEvent onActiveCustomizationView = new StringEvent();

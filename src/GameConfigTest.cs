@@ -116,7 +116,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 0, 1, 0,
-			0, 0.8f, 0.25f, background_width: 1, background_time: 3f);
+			0, 0.8f, 0.25f);
 		recorder.save (config_name);
 	}
 
@@ -151,7 +151,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 0, 30, 1, 0.5f, 0.5f,
-			0.5f, 0.25f, background_width: 1, background_time: 3f);
+			0.5f, 0.25f);
 		recorder.save (config_name);
 	}
 
@@ -230,7 +230,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 0, 1, 0,
-			0, 0.8f, 0.25f, background_width: 1, background_time: 3f);
+			0, 0.8f, 0.25f);
 		recorder.save (config_name);
 	}
 
@@ -309,7 +309,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 0, 30, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 		config_name = $"G{(int)recorder.game_type}S{(int)recorder.scene_type}C{(int)recorder.customization}_{"RedHat1"}";
 		recorder.save (config_name);
 
@@ -344,7 +344,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 0, 30, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 		config_name = $"G{(int)recorder.game_type}S{(int)recorder.scene_type}C{(int)recorder.customization}_{"RedHat2"}";
 		recorder.save (config_name);
 
@@ -398,7 +398,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 0, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 		config_name = $"G{(int)recorder.game_type}S{(int)recorder.scene_type}C{(int)recorder.customization}_{"RedHat3"}";
 		recorder.save (config_name);
 
@@ -446,7 +446,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 0, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 		config_name = $"G{(int)recorder.game_type}S{(int)recorder.scene_type}C{(int)recorder.customization}_{"RedHat4"}";
 		recorder.save (config_name);
 
@@ -494,7 +494,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 0, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 		config_name = $"G{(int)recorder.game_type}S{(int)recorder.scene_type}C{(int)recorder.customization}_{"RedHat5"}";
 		recorder.save (config_name);
 		// main4
@@ -541,7 +541,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 0, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 		config_name = $"G{(int)recorder.game_type}S{(int)recorder.scene_type}C{(int)recorder.customization}_{"RedHat6"}";
 		recorder.save (config_name);
 	}
@@ -695,7 +695,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 5, 1, 0,
-			0.8f, 0.8f, 0.5f, background_width: 1, background_time: 3f);
+			0.8f, 0.8f, 0.5f);
 	}
 
 	GameConfigRecorder createKudouShinichi2Recorder () {
@@ -808,7 +808,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 5, 1, 0,
-			0.8f, 0.8f, 0.5f, background_width: 1, background_time: 3f);
+			0.8f, 0.8f, 0.5f);
 	}
 
 	GameConfigRecorder createMermaid2Recorder () {
@@ -845,7 +845,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 5, 1, 0,
-			0.8f, 0.8f, 0.25f, background_width: 1, background_time: 3f);
+			0.8f, 0.8f, 0.25f);
 	}
 
 	GameConfigRecorder createMermaid3Recorder () {
@@ -890,7 +890,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 5, 1, 0,
-			0.8f, 0.8f, 0.25f, background_width: 1, background_time: 3f);
+			0.8f, 0.8f, 0.25f);
 	}
 
 	GameConfigRecorder createThumbelina1Recorder () {
@@ -937,7 +937,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 150, 5, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 	}
 
 	GameConfigRecorder createSingleZNoStoneRecorder () {
@@ -985,7 +985,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 150, 5, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 	}
 
 	GameConfigRecorder createChoiceZ() {
@@ -1099,7 +1099,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 30, 10, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 	}
 
 	GameConfigRecorder createChoiceMotionless () {
@@ -1162,7 +1162,7 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 8, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 	}
 
 	GameConfigRecorder createSingleMotionless () {
@@ -1215,6 +1215,6 @@ public class GameConfigTest : Test {
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 30, 10, target_width, animation_width, target_weight,
-			animation_weight, play_background_time, success_rate, background_time: 3f);
+			animation_weight, play_background_time, success_rate);
 	}
 }

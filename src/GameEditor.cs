@@ -28,7 +28,7 @@ public class GameEditor : MonoBehaviour {
         game_type.onValueChanged.AddListener((int index)=>{
             GameType _game_type = (GameType)game_type.value;
             
-            if(_game_type != GameType.Digital){
+            if(_game_type != GameType.Anime){
                 GameConfigRecorder recorder_ = GameConfigRecorder.load(gameObject.name);
                 recorder_.game_type = _game_type;
                 recorder_.save(gameObject.name);
@@ -46,7 +46,7 @@ public class GameEditor : MonoBehaviour {
         }
         
         select_anime_btn.onClick.AddListener(()=>{
-            if(game_type.value == (int)GameType.Digital){
+            if(game_type.value == (int)GameType.Anime){
                 string path = FileDialog.GetVideoPath("avi,flv,wmv,mp4,mov");
                 anime_fu.setPath(path);
                 StoryPanel.onParamChanged.Invoke(gameObject.name, "anime", path);
@@ -54,7 +54,7 @@ public class GameEditor : MonoBehaviour {
         });
 
         editor_btn.onClick.AddListener(()=>{
-            if(game_type.value != (int)GameType.Digital){
+            if(game_type.value != (int)GameType.Anime){
                 StoryPanel.onEdit.Invoke(gameObject.name);
             }
         });
@@ -67,7 +67,7 @@ public class GameEditor : MonoBehaviour {
     public void setGameEditor(GameStruct game){
         game_name_input.text = game.game_name;
         game_type.value = (int)game.game_type;
-        if(game.game_type == GameType.Digital){
+        if(game.game_type == GameType.Anime){
             anime_fu = new FileUnit(select_anime_btn, anime_inf);
             anime_fu.setPath(game.file_path);
             anime_inf.transform.parent.gameObject.SetActive(true);

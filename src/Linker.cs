@@ -50,6 +50,7 @@ public struct Options{
 }
 
 public class Linker {
+    public const string game_place_scene_name = "main";
     /// <summary>
     /// Built once in the static constructor and only read afterwards.
     /// </summary>

@@ -21,6 +21,7 @@ public static class MyAsync{
 public class UnityWebRequestAsyncOperationAwaiter : INotifyCompletion{
 	UnityWebRequestAsyncOperation _asyncOperation;
 	public bool IsCompleted { get { return _asyncOperation.isDone; } }
+	public UnityWebRequestAsyncOperationAwaiter GetAwaiter(){ return this; }
 	public UnityWebRequestAsyncOperationAwaiter(UnityWebRequestAsyncOperation asyncOperation){
 		_asyncOperation = asyncOperation;
 	}

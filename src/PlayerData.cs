@@ -93,7 +93,7 @@ public class PlayerData {
             // For example, y 0.4 and z 0.3 give sqrt(0.2² + 0.3²) = sqrt(0.13) ≈ 0.3606.
             this.yz_threshold = Mathf.Sqrt(Mathf.Pow(y_threshold / 2, 2) + Mathf.Pow(z_threshold, 2));
             // Each pose gets its own array of n_posture entries, all set to init_threshold.
-            foreach(var pose in Linker.ienumPoses()) {
+            foreach(Pose pose in Linker.ienumPoses()) {
                 float[] thres = new float[ConfigData.n_posture];
                 for (var i = 0; i < ConfigData.n_posture; i++) {
                     thres[i] = ConfigData.init_threshold;

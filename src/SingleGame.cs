@@ -65,7 +65,7 @@ public class SingleGame : GameManager
         // Waits one frame before touching the view or reading question data.
         yield return new WaitForSeconds(Time.deltaTime);
         // Initialize the background image
-        View.onChangeSprite(EView.Background, config.background_image);
+        View.onChangeSprite.Invoke(EView.Background, config.background_image);
 
         ROUND = question.getTotalRound();
         Utils.log(string.Format("ROUND: {0}, NUMBER: {1}", ROUND, Utils.listToString(question.getTotalNumber())));
@@ -130,8 +130,8 @@ public class SingleGame : GameManager
                     case SceneType.Motionless:
                         // Only the still mode shows the question picture in the top scroll;
                         // scrolling modes already carry it among the subview components.
-                        View.onSwitchSprite(EView.TopScroll, "on");
-                        View.onChangeSprite(EView.TopScroll, q_sq.Item1);
+                        View.onSwitchSprite.Invoke(EView.TopScroll, "on");
+                        View.onChangeSprite.Invoke(EView.TopScroll, q_sq.Item1);
                         break;
                     default:
                         break;
@@ -208,13 +208,13 @@ public class SingleGame : GameManager
             if (isSuccess())
             {
                 Utils.log(string.Format("success: {0}, round: {1}, number: {2}", round_scores, round, number));
-                View.onSwitchSprite(EView.Success, "on");
+                View.onSwitchSprite.Invoke(EView.Success, "on");
                 am.modifyVolumn(config.success_vol, 1);
                 am.play(config.success_music, 1);
             }
             else 
             {
-                View.onSwitchSprite(EView.Fail, "on");
+                View.onSwitchSprite.Invoke(EView.Fail, "on");
                 am.modifyVolumn(config.fail_vol, 1);
                 am.play(config.fail_music, 1);
             }
@@ -222,8 +222,8 @@ public class SingleGame : GameManager
             // the gap between rounds runs, and channel 1 (the result music) is stopped.
             yield return Utils.timeBuffer(config.feedback_dislay_time);
 
-            View.onSwitchSprite(EView.Success, "off");
-            View.onSwitchSprite(EView.Fail, "off");
+            View.onSwitchSprite.Invoke(EView.Success, "off");
+            View.onSwitchSprite.Invoke(EView.Fail, "off");
             am.fadeOut(0, 0.1f);
             yield return Utils.timeBuffer(config.round_interval_time);
             am.stop(1);
@@ -323,25 +323,25 @@ public class SingleGame : GameManager
     IEnumerator correctFeedbackDefault(string anchor = "")
     {
         // Buffer time
-        View.onSwitchSprite(EView.Correct, "on");
+        View.onSwitchSprite.Invoke(EView.Correct, "on");
 
         am.modifyVolumn(config.correct_vol, 1);
         am.play(config.correct_music, 1);
         yield return timeBuffer(config.feedback_buffer_time);
 
-        View.onSwitchSprite(EView.Correct, "off");
+        View.onSwitchSprite.Invoke(EView.Correct, "off");
     }
 
     IEnumerator wrongFeedbackDefault(string anchor = "")
     {
         // Buffer time             
-        View.onSwitchSprite(EView.Wrong, "on");
+        View.onSwitchSprite.Invoke(EView.Wrong, "on");
 
         am.modifyVolumn(config.wrong_vol, 1);
         am.play(config.wrong_music, 1);
         yield return timeBuffer(config.feedback_buffer_time);
 
-        View.onSwitchSprite(EView.Wrong, "off");
+        View.onSwitchSprite.Invoke(EView.Wrong, "off");
     }
 
     /// <summary>
@@ -351,7 +351,7 @@ public class SingleGame : GameManager
     /// </summary>
     IEnumerator afterFeedbackDefault(string anchor = "") {
         if (config.scene_type == SceneType.Motionless) {
-            View.onSwitchSprite(EView.TopScroll, "off");
+            View.onSwitchSprite.Invoke(EView.TopScroll, "off");
         }
         am.stop(1);
 
@@ -366,7 +366,7 @@ public class SingleGame : GameManager
                 // With is_movable, the view is moved to center and the Z components advance a full
                 // step (1). Otherwise they advance half a step (0.5).
                 if (config.is_movable) {
-                    View.onMoving("center");
+                    View.onMoving.Invoke("center");
                     subview.moveZComponents(1);
                 }
                 else {

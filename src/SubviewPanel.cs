@@ -45,7 +45,7 @@ public class SubviewPanel : ModeGamePanel
     {
         this.scene_type = scene_type;
 
-        if (scene_type != SceneType.Simple)
+        if (scene_type != SceneType.Motionless)
         {
             subview_section.SetActive(true);
         }
@@ -79,7 +79,7 @@ public class SubviewPanel : ModeGamePanel
     {
         List<List<string>> res = new List<List<string>>();
 
-        if (scene_type != SceneType.Simple)
+        if (scene_type != SceneType.Motionless)
         {
             // 获取到了本 panel 下的所有 RoundSubviewPanel
             RoundSubviewPanel[] panels = round_subview_container.transform.GetComponentsInChildren<RoundSubviewPanel>();
