@@ -223,6 +223,8 @@ public class DetectManager : MonoBehaviour {
             case DetectMode.Testing:
                 laboratory.reset();
                 foreach (Pose pose in poses) {
+                    // The laboratory holds no None: a None target (MemoryStrategy's first question) is never matched.
+                    if (pose == Pose.None) continue;
                     laboratory.pcrTest(pose, player.getAccuracy(pose).Average() + irt);
                 }
                 Pose result = laboratory.pcrResult();

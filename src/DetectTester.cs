@@ -41,6 +41,7 @@ public class DetectTester : MonoBehaviour {
         dm.onAllResourcesLoaded.AddListener(() => {
             StartCoroutine(detectTest());
         });
+        dm.loadMultiPostures(new List<PoseLabel> { left, right });
     }
 
     void Update() {

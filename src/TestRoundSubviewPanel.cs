@@ -15,6 +15,7 @@ public class TestRoundSubviewPanel : MonoBehaviour {
     void Start () 
     {
         GameConfigRecorder config = GameConfigRecorder.load(testConfigName);
+        subview_panel.setSceneType(config.scene_type);
         subview_panel.setSubviews(config.subview_image_indexs,config.subview_images);
     }
     

@@ -1,0 +1,91 @@
+// The main scene's game side: the entrance, the sample story played by performed poses, the records,
+// the keys, and the hint videos.
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+public class MainSceneTests {
+    const string sign_in = "select select_class lion\nselect select_user 446\nselect select_story Sample Story\nclick ok_button\n";
+
+    // The output after the last "> show" line.
+    static string lastShow(string output) => output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
+
+    [Fact]
+    public void entranceFillsItsDropdownsWarnsWithoutAStoryAndSignsIn() {
+        string output = new HostRun().run("main",
+            "show entrance\nselect select_class lion\nselect select_user 446\nshow select_user\nclick ok_button\n" +
+            "select select_story Sample Story\nclick ok_button\nwait 0.5\nshow\n");
+        Assert.Matches(@"select_class \[dropdown === 選擇班級 === \(=== 選擇班級 === \| (lion \| zebra|zebra \| lion)\)\]", output);
+        Assert.Contains("select_story [dropdown === 選擇故事 === (=== 選擇故事 === | Sample Story)]", output);
+        Assert.Contains("select_user [dropdown 446 (=== 選擇使用者 === | 446)]", output);
+        Assert.Contains("尚未選擇故事", output);
+        Assert.DoesNotContain("canvas/entrance", lastShow(output));
+        Assert.Contains("canvas/player_renderer", lastShow(output));
+    }
+
+    [Fact]
+    public void theSampleStoryPlaysItsStagesToTheScoreBoardsAndBackToTheEntrance() {
+        string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "samples", "play.txt"));
+        string output = new HostRun().run("main", script);
+        var stages = new[] { "onAnime: StreamingAssets/Video/intro.mp4", "path: SampleSingleStill", "path: SampleSingleScroll",
+            "path: SampleChoice", "path: G3S0C1_RedHat1", "path: G3S3C2_SnowWhite2" };
+        var at = stages.Select(stage => output.IndexOf(stage, StringComparison.Ordinal)).ToList();
+        Assert.DoesNotContain(-1, at);
+        Assert.Equal(at.OrderBy(i => i), at);
+        Assert.Contains("matched: True, in-time: True", output);
+        Assert.Contains("Time Is Up!", output);
+        foreach (string image in new[] { "Correct", "Wrong", "Success", "Fail" })
+            Assert.Contains($"onSwitchSprite anchor: {image}, command: on", output);
+        Assert.Contains("x_axis/subview_image(Clone) [image 4x3]", output);
+        Assert.Matches("center-(left|right)->to (left|right)", output);
+        // The stars of each game, as GameProject.game_scores adds them: one still round of two passed.
+        Assert.Contains("anchor: Jump or squat, label: None, score: 2", output);
+        Assert.Contains("canvas/score_board/star2", output);
+        Assert.Contains("canvas/score_board/grid/cell1/Label \"雙腳跳\"", output);
+        foreach (string game in new[] { "Along the road", "Left or right", "Count the apples", "Back to stone" })
+            Assert.Matches($"anchor: {game}, label: None, score: [123]", output);
+        Assert.Contains("canvas/entrance/ok_button", lastShow(output));
+    }
+
+    [Fact]
+    public void anAnsweredQuestionSavesARecordLineAndThePlayersThresholds() {
+        var run = new HostRun();
+        string output = run.run("main", sign_in + "wait 6\nperform Jump\nwait 0.4\nshow\nwait 10\n");
+        Assert.Contains("canvas/correct_image [image 4x4]", output);
+        Assert.Contains("audio_manager [playing background] [playing correct]", output);
+        string folder = Path.Combine(run.home, "Somatosensory", "Data", "Somatosensory", "51", "SampleSchool", "lion", "446");
+        var records = RecordData.loadRecordDatas(Assert.Single(Directory.GetFiles(folder)));
+        // The jump answered, then the squat timed out.
+        Assert.Equal(new[] { PoseLabel.Jump, PoseLabel.Squat }, records.Select(record => record.labels.Single()).ToArray());
+        var player = JsonConvert.DeserializeObject<PlayerData>(
+            File.ReadAllText(run.path("StreamingAssets", "PlayerData", "51", "SampleSchool", "lion", "446.txt")));
+        Assert.Contains(player.thresholds[Pose.Squat], threshold => threshold < 1);
+    }
+
+    [Fact]
+    public void gTogglesThePlayerViewAndCtrlQQuits() {
+        string output = new HostRun().run("main", sign_in + "wait 0.5\nkey G\nshow player_renderer\nkey G\nshow player_renderer\n" +
+            "key LeftControl+Q\nshow\n");
+        var shows = output.Split(new[] { "> show player_renderer" }, StringSplitOptions.None);
+        Assert.DoesNotContain("canvas/player_renderer", shows[1]);
+        Assert.Contains("canvas/player_renderer", shows[2]);
+        Assert.DoesNotContain("> show   ", output);
+    }
+
+    [Fact]
+    public void selectHintShowsTheHintVideosAndStopVideoHidesThem() {
+        EngineHost.beginScene();
+        MainScene.build();
+        EngineHost.loadScene("main");
+        EngineHost.frame();
+        var view = EngineHost.allObjects().Select(go => go.GetComponent<View>()).First(found => found != null);
+        view.selectHint(PoseLabel.Jump, PoseLabel.Squat);
+        Assert.True(view.hm.left_hint.activeInHierarchy && view.hm.right_hint.activeInHierarchy);
+        Assert.Equal(("Jump", "Squat"), (view.hm.left_video.clip.name, view.hm.right_video.clip.name));
+        view.stopVideo();
+        Assert.False(view.hm.left_hint.activeInHierarchy || view.hm.right_hint.activeInHierarchy);
+    }
+}
