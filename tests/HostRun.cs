@@ -4,6 +4,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+// Tests that run the engine inside the test process share its static state: one test at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 public class HostRun {
     public string dir;      // the copy of the program: StreamingAssets/ lies here
     public string home;     // HOME: records go under it
@@ -14,6 +17,9 @@ public class HostRun {
         dir = Path.Combine(root, "program");
         home = Path.Combine(root, "home");
         Directory.CreateDirectory(home);
+        EventHandler remove = (sender, args) => { if (Directory.Exists(root)) Directory.Delete(root, true); };
+        AppDomain.CurrentDomain.ProcessExit += remove;
+        AppDomain.CurrentDomain.DomainUnload += remove;
         copy(AppDomain.CurrentDomain.BaseDirectory, dir);
     }
 
