@@ -31,6 +31,8 @@ public class ModGameEditor : MonoBehaviour
     public void setButtonListener(Button btn, InputField inf, ref FileUnit fu, string type = "image"/*"image", "video", "music"*/)
     {
         FileUnit fu_ = new FileUnit(btn, inf); 
+        // A form loaded again keeps one listener a button, the one that fills the new FileUnit.
+        fu_.btn.onClick.RemoveAllListeners();
         fu_.btn.onClick.AddListener(delegate ()
         {
             string path = "";
