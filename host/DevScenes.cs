@@ -10,33 +10,15 @@ using static SceneKit;
 
 public static class DevScenes {
     public static readonly Dictionary<string, Action> all = new Dictionary<string, Action> {
-        ["DetectTest1Label"] = () => {
-            var (dm, pm) = detection();
-            var test = child<DetectTest1Label>("detect_test_1_label");
-            test.dm = dm;
-            test.pm = pm;
-        },
-        ["DetectTestNLabels"] = () => {
-            var (dm, pm) = detection();
-            var test = child<DetectTestNLabels>("detect_test_n_labels");
-            test.dm = dm;
-            test.pm = pm;
-            test.labels_to_detect = new List<PoseLabel> { PoseLabel.Jump, PoseLabel.Squat };
-        },
+        ["DetectTest1Label"] = () => detection<DetectTest1Label>("detect_test_1_label"),
+        ["DetectTestNLabels"] = () =>
+            detection<DetectTestNLabels>("detect_test_n_labels").labels_to_detect = new List<PoseLabel> { PoseLabel.Jump, PoseLabel.Squat },
         ["DetectTester"] = () => {
-            var (dm, pm) = detection();
-            var test = child<DetectTester>("detect_tester");
-            test.dm = dm;
-            test.pm = pm;
+            var test = detection<DetectTester>("detect_tester");
             test.left = PoseLabel.Jump;
             test.right = PoseLabel.Squat;
         },
-        ["UtilsScene"] = () => {
-            var (dm, pm) = detection();
-            var test = child<UtilsScene>("utils_scene");
-            test.dm = dm;
-            test.pm = pm;
-        },
+        ["UtilsScene"] = () => detection<UtilsScene>("utils_scene"),
         ["ExpertMeeting"] = () => child<ExpertMeeting>("expert_meeting"),
         ["SubSceneTest"] = () => {
             var subview = MainScene.subView(obj("canvas"));
@@ -84,12 +66,12 @@ public static class DevScenes {
         ["FunctionDEMO"] = () => child<FunctionDEMO>("function_demo"),
     };
 
-    // The detect manager, and the player manager with player 0's avatar.
-    static (DetectManager, PlayerManager) detection() {
-        var pm = child<PlayerManager>("player_manager");
-        MainScene.avatar(pm.gameObject);
-        var dm = child<DetectManager>("detect_manager");
-        dm.pm = pm;
-        return (dm, pm);
+    // The main scene's detect and player managers, and the test script T with its fields dm and pm set to them.
+    static T detection<T>(string name) where T : Component {
+        var (dm, pm) = MainScene.detection();
+        var test = child<T>(name);
+        set(test, "dm", dm);
+        set(test, "pm", pm);
+        return test;
     }
 }

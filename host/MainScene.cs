@@ -14,10 +14,8 @@ public static class MainScene {
     public static void build() {
         var view = child<View>("view");
         view.km = child<KinectManager>("kinect_manager");
-        view.pm = child<PlayerManager>("player_manager");
-        avatar(view.pm.gameObject);
-        var dm = child<DetectManager>("detect_manager");
-        dm.pm = view.pm;
+        var (dm, pm) = detection();
+        view.pm = pm;
         var am = child<AudioManager>("audio_manager");
         child<Quit>("quit");
         view.model_camera = child<Camera>("model_camera");
@@ -132,9 +130,18 @@ public static class MainScene {
         return board;
     }
 
+    // The player manager with player 0's avatar, and the detect manager that reads it.
+    internal static (DetectManager, PlayerManager) detection() {
+        var pm = child<PlayerManager>("player_manager");
+        avatar(pm.gameObject);
+        var dm = child<DetectManager>("detect_manager");
+        dm.pm = pm;
+        return (dm, pm);
+    }
+
     // Player 0's avatar: a Player whose tracked bones are child Transforms named after HumanBodyBones,
     // standing (local positions in metres, feet on the ground).
-    internal static void avatar(GameObject player_manager) {
+    static void avatar(GameObject player_manager) {
         var player = child<Player>("player", player_manager);
         void bone(HumanBodyBones name, float x, float y) => obj(name.ToString(), player.gameObject).transform.localPosition = new Vector3(x, y, 0);
         bone(HumanBodyBones.Hips, 0, 1);

@@ -61,30 +61,28 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public int samples { get; private set; }
         public float length => frequency == 0 ? 0 : (float)samples / frequency;
 
         internal static AudioClip fromWav(string name, byte[] data)
         {
-            // RIFF/WAVE: a "fmt " chunk (channels at +2, sample rate at +4, block align at +12) and a "data" chunk.
+            // RIFF/WAVE: a "fmt " chunk (sample rate at +4, block align at +12) and a "data" chunk.
             if (data.Length < 12 || Encoding.ASCII.GetString(data, 0, 4) != "RIFF" || Encoding.ASCII.GetString(data, 8, 4) != "WAVE") return null;
-            int channels = 0, frequency = 0, block_align = 0;
+            int frequency = 0, block_align = 0;
             for (int at = 12; at + 8 <= data.Length;)
             {
                 string id = Encoding.ASCII.GetString(data, at, 4);
                 int size = BitConverter.ToInt32(data, at + 4);
                 if (id == "fmt " && at + 22 <= data.Length)
                 {
-                    channels = BitConverter.ToInt16(data, at + 10);
                     frequency = BitConverter.ToInt32(data, at + 12);
                     block_align = BitConverter.ToInt16(data, at + 20);
                 }
                 else if (id == "data" && block_align > 0)
                 {
                     int bytes = Math.Min(size, data.Length - at - 8);
-                    return new AudioClip { object_name = name, channels = channels, frequency = frequency, samples = bytes / block_align };
+                    return new AudioClip { object_name = name, frequency = frequency, samples = bytes / block_align };
                 }
                 at += 8 + size + (size & 1);
             }

@@ -88,7 +88,7 @@ namespace UnityEngine
 
         public static void holdKeys(params KeyCode[] keys) => keys_next.UnionWith(keys);
 
-        public static List<GameObject> allObjects() => objects.Where(go => !go.destroyed && !go.is_prefab && !isInPrefab(go)).ToList();
+        public static List<GameObject> allObjects() => objects.Where(go => !go.destroyed && !isInPrefab(go)).ToList();
 
         static bool isInPrefab(GameObject go) => go.is_prefab || (go.transform.parent != null && isInPrefab(go.transform.parent.gameObject));
 

@@ -46,14 +46,9 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-        public override bool Equals(object other) => other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 
@@ -63,12 +58,10 @@ namespace UnityEngine
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
-
-        public static Quaternion Euler(float x, float y, float z)
+        public static Quaternion Euler(Vector3 euler)
         {
             // Unity applies the rotation about z first, then x, then y.
-            Quaternion qx = axis(new Vector3(1, 0, 0), x), qy = axis(new Vector3(0, 1, 0), y), qz = axis(new Vector3(0, 0, 1), z);
+            Quaternion qx = axis(new Vector3(1, 0, 0), euler.x), qy = axis(new Vector3(0, 1, 0), euler.y), qz = axis(new Vector3(0, 0, 1), euler.z);
             return qy * qx * qz;
         }
 
@@ -172,7 +165,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color black => new Color(0, 0, 0);
-        public static Color white => new Color(1, 1, 1);
     }
 
     public static class Mathf
@@ -191,7 +183,6 @@ namespace UnityEngine
     public static class Random
     {
         static readonly System.Random generator = new System.Random();
-        public static int Range(int min, int max) => max >= min ? (max == min ? min : generator.Next(min, max)) : generator.Next(max + 1, min + 1);
-        public static float Range(float min, float max) => min + (float)(generator.Next(0x1000001) / (double)0x1000000) * (max - min);
+        public static int Range(int min, int max) => generator.Next(min, max);
     }
 }

@@ -49,7 +49,7 @@ namespace UnityEngine
     public static class GUI
     {
         public static GUISkin skin { get; } = new GUISkin();
-        public static Color color { get; set; } = Color.white;
+        public static Color color { get; set; } = new Color(1, 1, 1);
         public static void Label(Rect position, string text) => EngineHost.gui_labels.Add(text);
     }
 
@@ -67,12 +67,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Space = 32,
+        Space = 32,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         RightControl = 305, LeftControl = 306
     }
 
-    public enum AudioType { UNKNOWN = 0, WAV = 20 }
+    public enum AudioType { WAV = 20 }
 
     public enum HumanBodyBones
     {
@@ -96,11 +96,7 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute
-    {
-        public readonly float height;
-        public SpaceAttribute(float height = 8) { this.height = height; }
-    }
+    public class SpaceAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }

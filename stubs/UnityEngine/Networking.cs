@@ -28,8 +28,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its method cannot be changed");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             EngineHost.schedule(0, finish);
             return operation;
         }
@@ -48,10 +47,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class DownloadHandler
     {
@@ -64,8 +60,6 @@ namespace UnityEngine.Networking
             this.name = name;
         }
     }
-
-    public class DownloadHandlerTexture : DownloadHandler { }
 
     public class DownloadHandlerAudioClip : DownloadHandler
     {
@@ -81,7 +75,7 @@ namespace UnityEngine.Networking
 
     public static class UnityWebRequestTexture
     {
-        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, new DownloadHandlerTexture());
+        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, new DownloadHandler());
     }
 
     public static class UnityWebRequestMultimedia

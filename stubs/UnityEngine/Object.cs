@@ -25,7 +25,6 @@ namespace UnityEngine
         static bool isNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object a, Object b) => isNull(a) || isNull(b) ? isNull(a) && isNull(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !isNull(o);
 
         public static void Destroy(Object obj)
         {
@@ -33,12 +32,10 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             GameObject source = original is Component c ? c.gameObject : original as GameObject;
-            if (source == null) return (T)original.MemberwiseClone();
             var map = new Dictionary<Object, Object>();
             GameObject clone = Cloner.cloneHierarchy(source, map);
             clone.object_name = source.object_name + "(Clone)";
@@ -54,8 +51,6 @@ namespace UnityEngine
         internal bool active_self = true;
         internal bool is_prefab;
         public Transform transform { get; internal set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
 
@@ -94,7 +89,6 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -110,7 +104,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => gameObject.GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
@@ -170,25 +164,15 @@ namespace UnityEngine
         public Transform parent
         {
             get => parent_transform;
-            set => SetParent(value);
+            set => SetParent(value, true);
         }
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
-        public Transform Find(string path)
-        {
-            Transform current = this;
-            foreach (string part in path.Split('/'))
-            {
-                current = current.children.FirstOrDefault(child => child.name == part);
-                if (current == null) return null;
-            }
-            return current;
-        }
+        public Transform Find(string name) => children.FirstOrDefault(child => child.name == name);
 
-        public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform parent, bool worldPositionStays) => setParent(parent, worldPositionStays, true);
 
         internal void setParent(Transform parent, bool worldPositionStays, bool send_messages)
@@ -270,8 +254,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal List<Coroutine> waiters = new List<Coroutine>();
-        internal bool done, waiting_other;
+        internal bool done;
         internal int resume_frame;
         internal double resume_time;
 
@@ -281,7 +264,7 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool ready => !done && !waiting_other && EngineHost.frame_count >= resume_frame && EngineHost.time >= resume_time;
+        internal bool ready => !done && EngineHost.frame_count >= resume_frame && EngineHost.time >= resume_time;
 
         internal void stop()
         {
@@ -291,7 +274,6 @@ namespace UnityEngine
 
         internal void step()
         {
-            waiting_other = false;
             while (!done)
             {
                 IEnumerator top = stack.Peek();
@@ -304,7 +286,6 @@ namespace UnityEngine
                     if (stack.Count > 0) stack.Pop();
                     if (stack.Count > 0) continue;
                     stop();
-                    foreach (Coroutine waiter in waiters) if (!waiter.done) waiter.step();
                     return;
                 }
                 resume_frame = EngineHost.frame_count + 1;
@@ -312,9 +293,6 @@ namespace UnityEngine
                 switch (top.Current)
                 {
                     case WaitForSeconds wait: resume_time = EngineHost.time + wait.seconds; return;
-                    case WaitForSecondsRealtime wait: resume_time = EngineHost.time + wait.waitTime; return;
-                    case Coroutine other when other.done: continue;
-                    case Coroutine other: waiting_other = true; other.waiters.Add(this); return;
                     case IEnumerator nested: stack.Push(nested); continue;
                     default: return;
                 }
@@ -334,17 +312,11 @@ namespace UnityEngine
             return messages[(type, message)] = found;
         }
 
-        internal static bool hasMessage(MonoBehaviour behaviour, string message) => findMessage(behaviour.GetType(), message) != null;
-
         internal static void send(MonoBehaviour behaviour, string message)
         {
             MethodInfo method = findMessage(behaviour.GetType(), message);
             if (method == null) return;
-            try
-            {
-                object result = method.Invoke(behaviour, null);
-                if (result is IEnumerator routine) behaviour.StartCoroutine(routine);
-            }
+            try { method.Invoke(behaviour, null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 

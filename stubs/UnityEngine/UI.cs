@@ -7,36 +7,24 @@ namespace UnityEngine.UI
 {
     public class UIBehaviour : MonoBehaviour { }
 
-    public class Graphic : UIBehaviour
-    {
-        public Color color = new Color(1, 1, 1);
-    }
-
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : UIBehaviour
     {
         public string text = "";
         public int fontSize = 14;
     }
 
-    public class Image : MaskableGraphic
+    public class Image : UIBehaviour
     {
         public Sprite sprite;
     }
 
-    public class Selectable : UIBehaviour
-    {
-        public bool interactable = true;
-    }
-
-    public class Button : Selectable
+    public class Button : UIBehaviour
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    public class InputField : Selectable
+    public class InputField : UIBehaviour
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
@@ -57,7 +45,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    public class Dropdown : UIBehaviour
     {
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
@@ -65,8 +53,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
 
@@ -93,7 +79,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : UIBehaviour
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -111,16 +97,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class LayoutGroup : UIBehaviour { }
-
-    public class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class VerticalLayoutGroup : UIBehaviour
     {
         public float spacing;
     }
 
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
         public Vector2 cellSize = new Vector2(100, 100);
         public int constraintCount = 2;
