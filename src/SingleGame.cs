@@ -120,7 +120,7 @@ public class SingleGame : GameManager
                 NUMBER = question.getNumber(round);
             }
 
-            for (; number < NUMBER && withinTimeLimit(true, false); number++)
+            for (; number < NUMBER && withinTimeLimit(true, false);)
             {
                 Utils.log(string.Format("round: {0}, number: {1}", round, number));
                 number_time = 0;

@@ -66,6 +66,22 @@ public class MainSceneTests {
     }
 
     [Fact]
+    public void aSingleGameAsksEveryQuestionOfARoundAndTheScoreBoardCountsEachAnswer() {
+        var run = new HostRun();
+        // single_scale 2: two rounds, [Jump, Jump] and [Squat, Squat].
+        string config = run.path("StreamingAssets", "GameConfig", "SampleSingleStill.txt");
+        File.WriteAllText(config, File.ReadAllText(config).Replace("\"single_scale\":1", "\"single_scale\":2"));
+        string output = run.run("main", sign_in + "wait 6\nperform Jump\nwait 3\nperform Jump\nwait 4\nperform Squat\nwait 3\n" +
+            "perform Squat\nwait 4\nshow score_board\n");
+        var asked = new[] { "round: 0, number: 0", "round: 0, number: 1", "round: 1, number: 0", "round: 1, number: 1" }
+            .Select(question => output.IndexOf("gamePlayingDefault | " + question, StringComparison.Ordinal)).ToList();
+        Assert.DoesNotContain(-1, asked);
+        Assert.Equal(asked.OrderBy(i => i), asked);
+        Assert.Contains("canvas/score_board/grid/cell1/Count \" 2\"", lastShow(output));
+        Assert.Contains("canvas/score_board/grid/cell2/Count \" 2\"", lastShow(output));
+    }
+
+    [Fact]
     public void gTogglesThePlayerViewAndCtrlQQuits() {
         string output = new HostRun().run("main", sign_in + "wait 0.5\nkey G\nshow player_renderer\nkey G\nshow player_renderer\n" +
             "key LeftControl+Q\nshow\n");
