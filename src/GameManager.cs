@@ -75,7 +75,6 @@ public class GameManager : MonoBehaviour {
 
     //  Start is called before the first frame update
     void Start() {
-        pm.getPlayer(0).setId(ConfigData.user_id);
         pm.init(1);
 
         ScoreBoard.onCloseScoreBoard.AddListener(()=>{
@@ -87,6 +86,7 @@ public class GameManager : MonoBehaviour {
     public virtual void OnEnable() {
         Utils.log();
 
+        pm.getPlayer(0).setId(ConfigData.user_id);
         pm.setPosition(0, new Vector3(0f, view.Y_REGULATION, view.Z_POSITION));
         dm.checkListenerNumber();
         dm.debug_gap = new CSharpExpansion.NumList<float>(1);

@@ -10,6 +10,10 @@ using Xunit;
 public class MainSceneTests {
     const string sign_in = "select select_class lion\nselect select_user 446\nselect select_story Sample Story\nclick ok_button\n";
 
+    // samples/play.txt: signs in as lion/446 and plays the sample story back to the entrance.
+    static readonly string play_script =
+        File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "samples", "play.txt"));
+
     // The output after the last "> show" line.
     static string lastShow(string output) => output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
 
@@ -28,8 +32,7 @@ public class MainSceneTests {
 
     [Fact]
     public void theSampleStoryPlaysItsStagesToTheScoreBoardsAndBackToTheEntrance() {
-        string script = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "samples", "play.txt"));
-        string output = new HostRun().run("main", script);
+        string output = new HostRun().run("main", play_script);
         var stages = new[] { "onAnime: StreamingAssets/Video/intro.mp4", "path: SampleSingleStill", "path: SampleSingleScroll",
             "path: SampleChoice", "path: G3S0C1_RedHat1", "path: G3S3C2_SnowWhite2" };
         var at = stages.Select(stage => output.IndexOf(stage, StringComparison.Ordinal)).ToList();
@@ -79,6 +82,22 @@ public class MainSceneTests {
         Assert.Equal(asked.OrderBy(i => i), asked);
         Assert.Contains("canvas/score_board/grid/cell1/Count \" 2\"", lastShow(output));
         Assert.Contains("canvas/score_board/grid/cell2/Count \" 2\"", lastShow(output));
+    }
+
+    [Fact]
+    public void aSecondChildSignedInTheSameRunPlaysAndRecordsAsThemselves() {
+        var run = new HostRun();
+        string users = run.path("StreamingAssets", "PlayerData", "51", "SampleSchool", "lion");
+        File.Copy(Path.Combine(users, "446.txt"), Path.Combine(users, "447.txt"));
+        string output = run.run("main", play_script + sign_in.Replace("446", "447") + "wait 6\nperform Jump\nwait 10\n");
+        string second = output.Substring(output.IndexOf("> select select_user 447", StringComparison.Ordinal));
+        Assert.Contains(Path.Combine(users, "447.txt"), second);
+        Assert.DoesNotContain(Path.Combine(users, "446.txt"), second);
+        string records = Path.Combine(run.home, "Somatosensory", "Data", "Somatosensory", "51", "SampleSchool", "lion", "447");
+        Assert.Equal(new[] { PoseLabel.Jump, PoseLabel.Squat },
+            RecordData.loadRecordDatas(Assert.Single(Directory.GetFiles(records))).Select(record => record.labels.Single()).ToArray());
+        var player = JsonConvert.DeserializeObject<PlayerData>(File.ReadAllText(Path.Combine(users, "447.txt")));
+        Assert.Contains(player.thresholds[Pose.Squat], threshold => threshold < 1);
     }
 
     [Fact]
