@@ -101,6 +101,16 @@ public class MainSceneTests {
     }
 
     [Fact]
+    public void backToStoneMovesTheAvatarOnALeftChoiceAndOnARightChoice2Point5SecondsLater() {
+        string until_back_to_stone = play_script.Substring(0, play_script.IndexOf("# \"Back to stone\"", StringComparison.Ordinal));
+        string output = new HostRun().run("main", until_back_to_stone + "wait 3\nperform Jump\nwait 2.5\nperform Squat\nwait 2\n");
+        string game = output.Substring(output.IndexOf("path: G3S3C2_SnowWhite2", StringComparison.Ordinal));
+        int left = game.IndexOf("center-left->to left", StringComparison.Ordinal);
+        Assert.NotEqual(-1, left);
+        Assert.Contains("center-right->to right", game.Substring(left));
+    }
+
+    [Fact]
     public void gTogglesThePlayerViewAndCtrlQQuits() {
         string output = new HostRun().run("main", sign_in + "wait 0.5\nkey G\nshow player_renderer\nkey G\nshow player_renderer\n" +
             "key LeftControl+Q\nshow\n");

@@ -176,7 +176,7 @@ namespace UnityEngine.Video
 
     public class VideoPlayer : Behaviour
     {
-        internal const int clip_frames = 90;
+        internal const int clip_frames = 180;   // 3 s at the engine's 60 frames a second
         VideoClip current_clip;
         string current_url = "";
         bool from_url;

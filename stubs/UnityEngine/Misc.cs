@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime => 1 / 30f;
+        public static float deltaTime => 1 / 60f;   // the engine's usual rate (vSync at 60 Hz)
         public static float time => (float)EngineHost.time;
     }
 
