@@ -121,6 +121,8 @@ public class ConfigEditor : ModGameEditor {
 
     GameConfigRecorder recorder;
 
+    UnityEngine.Events.UnityAction<string> save_listener;
+
     bool is_fu_constructed = false;
 
     void Awake(){
@@ -187,9 +189,13 @@ public class ConfigEditor : ModGameEditor {
         setInputValue(feedback_display_time_input, 24.0f*3600.0f, 0f);
         setInputValue(score_display_time_input, 24.0f*3600.0f, 0f);
 
-        onSaveGameConfig.AddListener((string config_name)=>{
+        onSaveGameConfig.AddListener(save_listener = (string config_name)=>{
             save(config_name);
         });
+    }
+
+    void OnDestroy(){
+        onSaveGameConfig.RemoveListener(save_listener);
     }
 
     void initDropdownOptions(){
@@ -255,6 +261,8 @@ public class ConfigEditor : ModGameEditor {
     }
 
     void save(string config_name){
+        // A configuration saved before any was loaded starts from the one of this name (or its defaults).
+        if(recorder == null) recorder = GameConfigRecorder.load(config_name);
         recorder.game_type = (GameType)StoryPanel.game_type_array.GetValue(select_game_type.value);
         $"game_type: {recorder.game_type}".log();
         recorder.scene_type = (SceneType)StoryPanel.scene_type_array.GetValue(select_scene_type.value);
@@ -277,9 +285,10 @@ public class ConfigEditor : ModGameEditor {
         recorder.values = kvs.Item2;
         recorder.setSpriteValues(kvs.Item3);
         $"#kvs: {kvs.Item1.Count}".log();
-        recorder.n_forward = int.Parse(n_forward_input.text);
+        // An empty or non-numeric count keeps the value it had.
+        recorder.n_forward = int.TryParse(n_forward_input.text, out int n_forward) ? n_forward : recorder.n_forward;
         $"n_forward: {recorder.n_forward}".log();
-        recorder.single_scale = int.Parse(scale_input.text);
+        recorder.single_scale = int.TryParse(scale_input.text, out int single_scale) ? single_scale : recorder.single_scale;
         $"single_scale: {recorder.single_scale}".log();
         recorder.shuffle = is_shuffle.isOn;
         $"shuffle: {recorder.shuffle}".log();

@@ -15,10 +15,15 @@ public class CustomizationView : MonoBehaviour
     public static ViewVector3Event onLocateGameObject = new ViewVector3Event();
     public static UnityEvent onGameEnd = new UnityEvent();
     public GameObject top_subscroll1;
+    UnityAction<string> active_listener;
+    UnityAction<EView, Sprite> change_sprite_listener;
+    UnityAction<EView, string> switch_sprite_listener;
+    UnityAction<EView, Vector3> locate_listener;
+    UnityAction game_end_listener;
 
     void Start()
     {
-        onActiveCustomizationView.AddListener((string anchor)=> {
+        onActiveCustomizationView.AddListener(active_listener = (string anchor)=> {
             Utils.log($"onActiveCustomizationView -> anchor: {anchor}");
             switch (anchor)
             {
@@ -33,12 +38,12 @@ public class CustomizationView : MonoBehaviour
         });
 
         // The EView argument is not checked, so every sprite change lands on the panel's Image.
-        onChangeSprite.AddListener((EView anchor, Sprite sprite) => {
+        onChangeSprite.AddListener(change_sprite_listener = (EView anchor, Sprite sprite) => {
             Image img = top_subscroll1.GetComponent<Image>();
             img.sprite = sprite;
         });
 
-        onSwitchSprite.AddListener((EView anchor, string command) => {
+        onSwitchSprite.AddListener(switch_sprite_listener = (EView anchor, string command) => {
             // Any command other than "on", in any letter case, hides the panel.
             bool isOn = command.ToLower().Equals("on");
             if (anchor == EView.TopScrollSub1) {
@@ -46,7 +51,7 @@ public class CustomizationView : MonoBehaviour
             }
         });
         
-        onLocateGameObject.AddListener((EView anchor, Vector3 position) => {
+        onLocateGameObject.AddListener(locate_listener = (EView anchor, Vector3 position) => {
             if (anchor == EView.TopScrollSub1) {
                 // localPosition is relative to the parent transform, so the position is given in
                 // the parent's space.
@@ -54,9 +59,19 @@ public class CustomizationView : MonoBehaviour
             }
         });
 
-        onGameEnd.AddListener(() => {
+        onGameEnd.AddListener(game_end_listener = () => {
             top_subscroll1.SetActive(false);
         });
+    }
+
+    // The events are static: a destroyed view takes its listeners off them.
+    void OnDestroy()
+    {
+        onActiveCustomizationView.RemoveListener(active_listener);
+        onChangeSprite.RemoveListener(change_sprite_listener);
+        onSwitchSprite.RemoveListener(switch_sprite_listener);
+        onLocateGameObject.RemoveListener(locate_listener);
+        onGameEnd.RemoveListener(game_end_listener);
     }
 
     void Update()

@@ -231,7 +231,7 @@ public class GameConfig
     private
     bool checkBgImage(string bg_image, string bg_size)
     {
-        return bg_image == "" || bg_size == "";
+        return bg_image != "" && bg_size != "";
 
     }
     private

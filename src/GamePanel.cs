@@ -18,8 +18,10 @@ public class GamePanel : ModeGamePanel {
 
     public Button save_btn;
 
+    UnityEngine.Events.UnityAction<string> load_listener;
+
     void Start(){
-        onLoadGame.AddListener((string config)=>{
+        onLoadGame.AddListener(load_listener = (string config)=>{
             ("onLoadGame | config: " + config).log();
             game_config_name = config;
             config_editor.onLoadGameConfig(config);
@@ -31,6 +33,10 @@ public class GamePanel : ModeGamePanel {
             game_panel_obj.SetActive(false);
             story_panel_obj.SetActive(true);
         });
+    }
+
+    void OnDestroy(){
+        onLoadGame.RemoveListener(load_listener);
     }
 
     void save(){

@@ -26,6 +26,7 @@ public class KvsPanel : ModeGamePanel
     private GameType game_type;
 
     public static StringEvent onRoundKVSRemoveBtnClicked = new StringEvent();
+    private UnityAction<string> remove_listener;
 
     private void Awake()
     {
@@ -50,7 +51,7 @@ public class KvsPanel : ModeGamePanel
         });
 
 
-        onRoundKVSRemoveBtnClicked.AddListener(delegate (string config_name) {
+        onRoundKVSRemoveBtnClicked.AddListener(remove_listener = delegate (string config_name) {
             removeItem(round_kvs_container, config_name, ConfigData.kvs_spacing_y);
         });
 
@@ -58,6 +59,11 @@ public class KvsPanel : ModeGamePanel
         round_kvs_container.GetComponent<VerticalLayoutGroup>().spacing = ConfigData.kvs_spacing_y;
 
 
+    }
+
+    void OnDestroy()
+    {
+        onRoundKVSRemoveBtnClicked.RemoveListener(remove_listener);
     }
 
     private void initDropdowns()
@@ -145,7 +151,7 @@ public class KvsPanel : ModeGamePanel
 
             for (int i = 0; i < n_round; i++)
             {
-                String config_name = DateTime.Now.ToString("yyyyMMddHHmmssffff");
+                String config_name = DateTime.Now.ToString("yyyyMMddHHmmssffff") + "_" + i;
                 GameObject round_kvs = addItem(round_kvs_container, round_kvs_panel_prefab, ConfigData.kvs_spacing_y, config_name, round_kvs_container);
                 RoundKvsPanel round_kvs_panel = round_kvs.GetComponent<RoundKvsPanel>();
                 round_kvs_panel.round_kvs_container = round_kvs_container;

@@ -80,7 +80,8 @@ public class ModGameEditor : MonoBehaviour
     {
         input.onEndEdit.AddListener(delegate (string value)
         {
-            float value_float = float.Parse(value);
+            // An empty or non-numeric entry reads as 0, which the clamp raises to the minimum.
+            float.TryParse(value, out float value_float);
             value_float = Mathf.Min(max_value, Mathf.Max(value_float, min_value));
             input.text = value_float.ToString();
         });

@@ -91,7 +91,8 @@ public class ProjectPanel : ModeGamePanel
     // 这个加载一次就行了, 之后从内存中加载
     private async Task initProject()
     {
-        List<StoryStruct> story_list = ProjectConfig.load().getStories();
+        // A missing or unreadable config leaves the project without stories.
+        List<StoryStruct> story_list = ProjectConfig.load()?.getStories() ?? new List<StoryStruct>();
         story_dict = new Dictionary<string, StoryStruct>();
 
         for (int i = 0; i < story_list.Count; i++)

@@ -66,7 +66,8 @@ public class RoundKvsPanel : ModeGamePanel
         {
             for (int i = 0; i < key_size; i++)
             {
-                String config_name = DateTime.Now.ToString("yyyyMMddHHmmssffff");
+                // The index keeps the names of editors made in the same clock tick apart.
+                String config_name = DateTime.Now.ToString("yyyyMMddHHmmssffff") + "_" + i;
                 GameObject kvs = addItem(kvs_container, single_kvs_prefab, ConfigData.kvs_spacing_y, config_name, kvs_container, round_kvs_panel, round_kvs_container);
                 SingleKvsEditor single_kvs_editor = kvs.GetComponent<SingleKvsEditor>();
                 single_kvs_editor.setRemoveBtnDelegate(handleKVSRemoveBtnClicked);
@@ -80,7 +81,7 @@ public class RoundKvsPanel : ModeGamePanel
         {
             for (int i = 0; i < key_size; i++)
             {
-                String config_name = DateTime.Now.ToString("yyyyMMddHHmmssffff");
+                String config_name = DateTime.Now.ToString("yyyyMMddHHmmssffff") + "_" + i;
                 GameObject kvs = addItem(kvs_container, choice_kvs_prefab, ConfigData.kvs_spacing_y, config_name, kvs_container, round_kvs_panel, round_kvs_container);
                 ChoiceKvsEditor choice_kvs_editor = kvs.GetComponent<ChoiceKvsEditor>();
                 choice_kvs_editor.setRemoveBtnDelegate(handleKVSRemoveBtnClicked);

@@ -46,7 +46,7 @@ public class RoundSubviewPanel : ModeGamePanel
         int index;
         for (int i_round = 0; i_round < n_round; i_round++)
         {
-            string config_name = System.DateTime.Now.ToString("yyyyMMddHHmmssffff");
+            string config_name = System.DateTime.Now.ToString("yyyyMMddHHmmssffff") + "_" + i_round;
             GameObject go = addItem(row_subview_container, row_subview_prefab, ConfigData.subview_spacing_y, config_name,
                     row_subview_container, round_subview_panel, round_subview_container);
 

@@ -13,6 +13,7 @@ public class SubviewPanel : ModeGamePanel
     public static StringEvent onRoundSubviewRemoveBtnClicked = new StringEvent();
 
     private SceneType scene_type;
+    private UnityEngine.Events.UnityAction<string> remove_listener;
 
     // Start is called before the first frame update
     void Start()
@@ -27,12 +28,17 @@ public class SubviewPanel : ModeGamePanel
         });
         
 
-        onRoundSubviewRemoveBtnClicked.AddListener((string config_name) =>
+        onRoundSubviewRemoveBtnClicked.AddListener(remove_listener = (string config_name) =>
         {
             removeItem(round_subview_container, config_name, ConfigData.subview_spacing_y);
         });
 
         round_subview_container.GetComponent<VerticalLayoutGroup>().spacing = ConfigData.subview_spacing_y;
+    }
+
+    void OnDestroy()
+    {
+        onRoundSubviewRemoveBtnClicked.RemoveListener(remove_listener);
     }
 
     // Update is called once per frame
@@ -62,7 +68,8 @@ public class SubviewPanel : ModeGamePanel
         int n_round = subview_indexs.Count;
         for (int i_panel = 0; i_panel < n_round; i_panel++)
         {
-            string config_name = System.DateTime.Now.ToString("yyyyMMddHHmmssffff");
+            // The index keeps the names of panels made in the same clock tick apart.
+            string config_name = System.DateTime.Now.ToString("yyyyMMddHHmmssffff") + "_" + i_panel;
             GameObject go = addItem(round_subview_container, round_subview_panel_prefab, ConfigData.subview_spacing_y, config_name, round_subview_container);
 
             // 每 round 一个 panel

@@ -75,4 +75,16 @@ public class EditorTests {
         // The game played afterwards scrolls along the x axis with the chosen subview image (2x4).
         Assert.Contains("canvas/subview/x_axis/subview_image(Clone) [image 2x4]", output);
     }
+
+    [Fact]
+    public void designerLeavesNumericFieldsEmptyOrNonNumericAndTheGameConfigIsStillSaved() {
+        var run = new HostRun();
+        string output = run.run("main", designer_login + "click SampleStory/story_edit\nwait 0.2\n" +
+            "click SampleSingleStill/game_edit\nwait 0.2\ntype total_time x\ntype round_time \ntype scale abc\ntype bgm_volume 50\n" +
+            "show total_time\nclick game_save\n");
+        // An entry that is no number ends as the field's minimum; the count that is none keeps its value.
+        Assert.Contains("total_time [input \"0\"]", output);
+        var config = load<GameConfigRecorder>(run, "GameConfig", "SampleSingleStill.txt");
+        Assert.Equal((0f, 0f, 1, 50f), (config.total_time, config.round_time, config.single_scale, config.background_volumn));
+    }
 }

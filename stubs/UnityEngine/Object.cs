@@ -410,6 +410,7 @@ namespace UnityEngine
                 if (component is MonoBehaviour behaviour)
                 {
                     if (behaviour.enabled_called) disable(behaviour);
+                    if (behaviour.awoken) send(behaviour, "OnDestroy");
                     behaviour.StopAllCoroutines();
                     EngineHost.behaviours.Remove(behaviour);
                 }
