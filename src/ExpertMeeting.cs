@@ -66,9 +66,10 @@ public class ExpertMeeting : MonoBehaviour {
     }
     
 
-    private void defineAsymptomatic() {
+    // Saves once every pose's statistics are defined.
+    private async void defineAsymptomatic() {
         foreach (Pose compare_pose in poses) {
-            defineAsymptomatic(Pose.None, compare_pose);
+            await defineAsymptomatic(Pose.None, compare_pose);
         }
         asymptomatic.save();
     }

@@ -7,11 +7,16 @@ public class GameConfigTest : Test {
 	public SubView subview;
 	string config_name;
 	bool is_blocking = true;
+	UnityEngine.Events.UnityAction non_blocking_listener;
 
 	void Awake () {
-		SubView.nonBlocking.AddListener (() => {
+		SubView.nonBlocking.AddListener (non_blocking_listener = () => {
 			this.is_blocking = false;
 		});
+	}
+
+	void OnDestroy () {
+		SubView.nonBlocking.RemoveListener (non_blocking_listener);
 	}
 
 	void Start() {
@@ -109,10 +114,10 @@ public class GameConfigTest : Test {
 				pathToFile ("RedHat/Success.png"),
 				pathToFile ("RedHat/Fail.png")
 			}, new List<string> () {
-				pathToFile ("Correct.wav"),
-				pathToFile ("Wrong.wav"),
-				pathToFile ("Success.wav"),
-				pathToFile ("Fail.wav")
+				pathToFile ("Correct.wav", type: "Music"),
+				pathToFile ("Wrong.wav", type: "Music"),
+				pathToFile ("Success.wav", type: "Music"),
+				pathToFile ("Fail.wav", type: "Music")
 			},
 			new List<float> () { 30, 30, 70, 70 },
 			300, 100, 0, 1, 0,
@@ -622,7 +627,7 @@ public class GameConfigTest : Test {
 		ProjectConfig project = new ProjectConfig ();
 		project.addStage (new StoryStruct () {
 			story_name = "RedHat",
-			config_name = "123",
+			config_name = "RedHat",
 			image_path = "",
 		});
 		project.save ();

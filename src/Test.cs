@@ -193,7 +193,7 @@ public class ModGameException : Exception
     {
         foreach(GameError game_error in gameErrors)
         {
-            msg += $", {Errors.game_error_msg_dict[game_error]}";
+            msg += (msg == null ? "" : ", ") + Errors.game_error_msg_dict[game_error];
         }
     }
 }

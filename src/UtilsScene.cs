@@ -72,7 +72,7 @@ public class UtilsScene : MonoBehaviour
 
         if(file_index >= file_paths.Length / 2)
         {
-            file_index = file_paths.Length / 2 - 1;
+            file_index = Mathf.Max(0, file_paths.Length / 2 - 1);
         }
 
         string path = file_paths[file_index * 2];

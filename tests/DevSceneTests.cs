@@ -93,7 +93,7 @@ public class DevSceneTests {
         Assert.Contains("1011: SingleMotionlessShuffle", output);
         Assert.Contains("2300: ChoiceZAxisUnshuffleUnmovable", output);
         string no_image = Errors.game_error_msg_dict[GameError.NoBackgoundImage], no_keys = Errors.game_error_msg_dict[GameError.NoKeys];
-        Assert.Contains($", {no_image}, {no_keys}", output);
+        Assert.Contains($"| {no_image}, {no_keys}", output);
     }
 
     [Fact]
