@@ -20,8 +20,9 @@ public static class DBManager
             FileName = "cmd.exe",//cmd路径
             UseShellExecute = false,//是否用操作系统的shell启动
             RedirectStandardInput = true,//接受来自调用程序的输入信息
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
+            // Output stays on the console: pipes nobody reads (closed below) could fail the uploader's writes.
+            RedirectStandardOutput = false,
+            RedirectStandardError = false,
             CreateNoWindow = false //是否显示CMD窗体
         };
 

@@ -17,10 +17,11 @@ public class GameProject : MonoBehaviour {
     
     [HideInInspector] public static Dictionary<string, int> game_scores = new Dictionary<string, int>();
     [HideInInspector] public static UnityEvent onReadyToStartStory = new UnityEvent();
+    private UnityAction start_story_listener;
     
     //  Start is called before the first frame update
     void Start() {
-        onReadyToStartStory.AddListener(()=>{
+        onReadyToStartStory.AddListener(start_story_listener = ()=>{
             Utils.log($"開始故事: {index}");
             if (index < n_stage) {
                 story = stories[index];
@@ -38,12 +39,19 @@ public class GameProject : MonoBehaviour {
 
 
     private void OnEnable() {
+        // The first enable is launched by Start (startProject), once its listener is added.
+        if (project == null) return;
         loadConfig();
         play();
     }
 
 
     private void OnDisable() {
+    }
+
+
+    private void OnDestroy() {
+        onReadyToStartStory.RemoveListener(start_story_listener);
     }
 
 

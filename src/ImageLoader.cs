@@ -42,12 +42,15 @@ public class ImageLoader : MonoBehaviour
     public static async Task<Sprite> loadSprite(string path, string width_height){
         string[] wh = width_height.Split('_');
         Texture2D texture = await loadTexture2D(path, int.Parse(wh[0]), int.Parse(wh[1]));
+        // A failed request gives no texture and so no sprite.
+        if (texture == null) return null;
         // The pivot (0,0) is the bottom-left corner, at 100 pixels per unit.
         return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 100.0f);
     }
 
     public static async Task<Sprite> loadSprite(string path, int width, int height){
         Texture2D texture = await loadTexture2D(path, width, height);
+        if (texture == null) return null;
         return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 100.0f);
     }
 

@@ -251,7 +251,8 @@ public class ChoiceQuestion : Question
             }
             curr_count = curr_sprites_array.Count;
             NUMBERS.Add(curr_count);
-            options = values[0];
+            // Each round its own option pair; a single pair (as the editor saves it) serves every round.
+            options = values.Count > i ? values[i] : values[0];
             
             float left = getLabelCount(pose_count_dict, options.left);
             float right = getLabelCount(pose_count_dict, options.right);
@@ -395,6 +396,8 @@ public class ChoiceQuestion : Question
             {
                 Utils.error(String.Format("round: {0}, number: {1}, #answers: {2}", round, number, answers.Count));
             }
+            // The fallback is the first question, for its options as for its answer.
+            round = number = 0;
         }
 
         Options option = questions[round][number].Item2;

@@ -143,7 +143,7 @@ public class SubView : MonoBehaviour
 	}
 
 	public void addAndLocateXComponents(List<Sprite> sprites = null, int n_forward = 0){
-		int n_trio = sprites.Count / 3;
+		int n_trio = (sprites?.Count ?? 0) / 3;
 		for (int i = 0; i < n_trio; i++) {
 			addXComponent(sprites[ 3 * i ], Locate.Top, (i - n_forward));
 			addXComponent(sprites[3 * i + 1], Locate.XCenter, (i - n_forward));
@@ -218,7 +218,7 @@ public class SubView : MonoBehaviour
 	}
 
 	public void addAndLocateYComponents(List<Sprite> sprites = null, int n_forward = 0){
-		int n_trio = sprites.Count / 3;
+		int n_trio = (sprites?.Count ?? 0) / 3;
 		for (int i = 0; i < n_trio; i++) {
 			addYComponent(sprites[ 3 * i ], Locate.Left, (i - n_forward));
 			addYComponent(sprites[3 * i + 1], Locate.XCenter, (i - n_forward));
@@ -394,7 +394,7 @@ public class SubView : MonoBehaviour
 	}
 
 	public void addAndLocateZComponents(List<Sprite> sprites = null, int n_forward = 0){
-		int n_trio = sprites.Count / 3;
+		int n_trio = (sprites?.Count ?? 0) / 3;
 		n_forward = n_forward + 1; // add above the Init
 		for (int i = 0; i < n_trio; i++) {
 			addZComponent(sprites[ 3 * i ], Locate.Left, (i - n_forward));
@@ -472,7 +472,7 @@ public class SubView : MonoBehaviour
                 sub_view.initXScene(locate, pos);
                 break;
             case SceneType.YAxis:
-                pos = getZInitPosition(locate, jump + 1, rate);
+                pos = getYInitPosition(locate, jump + 1, rate);
                 pos = screenCroodToCanvasCrood(pos);
                 sub_view.initYScene(locate, pos);
                 break;

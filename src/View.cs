@@ -484,7 +484,8 @@ public class View : MonoBehaviour
 			x_start = x3;
 		}
 
-		track--;
+		// A move queued while the model already reached the outer track leaves it there.
+		track = Mathf.Max(track - 1, 0);
 
 		for (float x = x_end; x > x_stop;)
 		{
@@ -525,7 +526,8 @@ public class View : MonoBehaviour
 			x_start = x1;
 		}
 
-		track++;
+		// A move queued while the model already reached the outer track leaves it there.
+		track = Mathf.Min(track + 1, 2);
 
 		for (float x = x_end; x < x_stop;)
 		{

@@ -1,6 +1,7 @@
 // The rules of the game's helpers that would break a job when wrong: NumList's two forms and statistics
 // (ExpertMeeting, DetectManager), GaussianDistribution after truncation (WuhanLaboratory), the
-// AudioManager channels (the games' sounds), and Utils' printing, ranges and shuffles.
+// AudioManager channels (the games' sounds), Utils' printing, ranges and shuffles, and the choice
+// questions' option pairs.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -77,5 +78,20 @@ public class HelperTests {
         Assert.Equal(Enumerable.Range(2, 10), range);
         Assert.Equal(range, shuffled.OrderBy(i => i));
         Assert.Equal(range, Utils.shuffleList(range.ToList()).OrderBy(i => i));
+    }
+
+    [Fact]
+    public void aChoiceQuestionAsksEachRoundWithItsOwnOptionPairAndFallsBackToTheFirstQuestion() {
+        var counts = System.Enum.GetValues(typeof(Pose)).Cast<Pose>().ToDictionary(pose => pose, pose => 0);
+        var keys = new List<List<Sprite>> { new List<Sprite> { null }, new List<Sprite> { null } };
+        var values = new List<Options> { new Options { left = PoseLabel.Jump, right = PoseLabel.Squat }, new Options { left = PoseLabel.Wave, right = PoseLabel.Kick } };
+        var question = new ChoiceQuestion(keys, values, null, false, counts);
+        var second = question.getDistinguishedPoseLabel(1, 0);
+        Assert.Equal(new HashSet<PoseLabel> { PoseLabel.Wave, PoseLabel.Kick }, new HashSet<PoseLabel> { second.Item1, second.Item2 });
+        Assert.Equal(4, question.labels.Count);
+        // Out of range: the first question, its options with its answer.
+        var fallback = question.getDistinguishedPoseLabel(5, 5);
+        Assert.Equal(new HashSet<PoseLabel> { PoseLabel.Jump, PoseLabel.Squat }, new HashSet<PoseLabel> { fallback.Item1, fallback.Item2 });
+        Assert.Equal(question.getDistinguishedPoseLabel(0, 0), fallback);
     }
 }

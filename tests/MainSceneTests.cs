@@ -54,6 +54,14 @@ public class MainSceneTests {
     }
 
     [Fact]
+    public void aGameWhoseBackgroundImageIsMissingStillPlays() {
+        var run = new HostRun();
+        File.Delete(run.path("StreamingAssets", "Images", "background.png"));
+        string output = run.run("main", sign_in + "wait 6\nperform Jump\nwait 0.4\nshow\n");
+        Assert.Contains("canvas/correct_image [image 4x4]", output);
+    }
+
+    [Fact]
     public void anAnsweredQuestionSavesARecordLineAndThePlayersThresholds() {
         var run = new HostRun();
         string output = run.run("main", sign_in + "wait 6\nperform Jump\nwait 0.4\nshow\nwait 10\n");
