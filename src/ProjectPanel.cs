@@ -15,6 +15,9 @@ public class ProjectPanel : ModeGamePanel
 
     public static StringEvent onStoryRemoveBtnClicked = new StringEvent();
 
+    private UnityAction<string> remove_listener, edit_listener;
+    private UnityAction<string, string, string> param_listener;
+
     private float story_cell_y = 250f;
     private float story_spacing_y = 10f;
 
@@ -46,7 +49,7 @@ public class ProjectPanel : ModeGamePanel
             addItem(story_container, story_prefab, story_spacing_y, config_name);
         });
 
-        onStoryRemoveBtnClicked.AddListener(delegate (string config)
+        onStoryRemoveBtnClicked.AddListener(remove_listener = delegate (string config)
         {
             story_dict.Remove(config);
             removeItem(story_container, config, story_spacing_y);
@@ -54,7 +57,7 @@ public class ProjectPanel : ModeGamePanel
 
 
         // ProjectPanel -> StoryPanel
-        onEdit.AddListener(delegate (string config)
+        onEdit.AddListener(edit_listener = delegate (string config)
         {
             Utils.log("ProjectPanel -> StoryPanel | edit: " + config);
             story_panel_obj.SetActive(true);
@@ -64,7 +67,7 @@ public class ProjectPanel : ModeGamePanel
         });
 
         // We need to give actual value to the dict
-        onParamChanged.AddListener(delegate (string config, string key, string value)
+        onParamChanged.AddListener(param_listener = delegate (string config, string key, string value)
         {
             StoryStruct story_struct = story_dict[config];
             switch (key)
@@ -86,6 +89,14 @@ public class ProjectPanel : ModeGamePanel
             this.save();
             gameObject.SetActive(false);
         });
+    }
+
+    // The events are static: a destroyed panel takes its listeners off them.
+    void OnDestroy()
+    {
+        onStoryRemoveBtnClicked.RemoveListener(remove_listener);
+        onEdit.RemoveListener(edit_listener);
+        onParamChanged.RemoveListener(param_listener);
     }
 
     // 这个加载一次就行了, 之后从内存中加载

@@ -38,6 +38,8 @@ public class StoryPanel : ModeGamePanel
     public static S3Event onParamChanged = new S3Event();
     public static StringEvent onEdit = new StringEvent();
     public static StringEvent onGameRemoveBtnClicked = new StringEvent();
+    private UnityEngine.Events.UnityAction<string> load_listener, edit_listener, remove_listener;
+    private UnityEngine.Events.UnityAction<string, string, string> param_listener;
 
     // Start is called before the first frame update
     void Start()
@@ -45,7 +47,7 @@ public class StoryPanel : ModeGamePanel
         game_type_array = Enum.GetValues(typeof(GameType));
         scene_type_array = Enum.GetValues(typeof(SceneType));
 
-        onLoadStory.AddListener((string config_name) =>
+        onLoadStory.AddListener(load_listener = (string config_name) =>
         {
             Utils.log("onLoadStory | story_config_name: " + story_config_name + ", config_name: " + config_name);
             if (!story_config_name.Equals(config_name))
@@ -73,14 +75,14 @@ public class StoryPanel : ModeGamePanel
         /*
          * 删除关卡
          */
-        onGameRemoveBtnClicked.AddListener((string config) =>
+        onGameRemoveBtnClicked.AddListener(remove_listener = (string config) =>
         {
             game_dict.Remove(config);
 
             removeItem(game_container, config, game_spacing_y);
         });
 
-        onParamChanged.AddListener((config, key, value) =>
+        onParamChanged.AddListener(param_listener = (config, key, value) =>
         {
             // key -> game_name, config_name, game, file_path
             GameStruct game = game_dict[config];
@@ -103,7 +105,7 @@ public class StoryPanel : ModeGamePanel
         });
 
 
-        onEdit.AddListener((config) =>
+        onEdit.AddListener(edit_listener = (config) =>
         {
             Utils.log("StoryPanel -> GamePanel | edit: " + config);
 
@@ -132,6 +134,15 @@ public class StoryPanel : ModeGamePanel
             story_panel_obj.SetActive(false);
             project_panel_obj.SetActive(true);
         });
+    }
+
+    // The events are static: a destroyed panel takes its listeners off them.
+    void OnDestroy()
+    {
+        onLoadStory.RemoveListener(load_listener);
+        onGameRemoveBtnClicked.RemoveListener(remove_listener);
+        onParamChanged.RemoveListener(param_listener);
+        onEdit.RemoveListener(edit_listener);
     }
 
     /*
