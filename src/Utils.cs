@@ -17,8 +17,8 @@ public static class Utils
 
     /// <summary>
     /// "[ClassName] method | message"; without a message, "[ClassName] method" marks entry into
-    /// the method. The class is the caller's file name up to its first dot (ChoiceGame.2.cs gives
-    /// ChoiceGame).
+    /// the method. The class is the caller's file name up to its first dot
+    /// (ChoiceGame.MemoryStrategy.cs gives ChoiceGame).
     /// </summary>
     private static string tag(string message, string file_path, string member_name)
     {
