@@ -32,8 +32,7 @@ public class AudioLoader : MonoBehaviour
             return null;
         }
         Utils.log("path: " + path);
-        AudioClip clip = await loadAudioClip(path, AudioType.WAV);
-        return clip;
+        return await loadAudioClip(path, AudioType.WAV);
     }
 
     public static async Task<AudioClip> loadAudioClip(string path, AudioType audio_type)

@@ -11,8 +11,8 @@ public class DetectTester : MonoBehaviour {
     public PoseLabel left;
     public PoseLabel right;
 
-    private readonly float MODIFY_BUFFER = 5f;
-    private float modify_buffer = 5f;
+    private readonly float MODIFY_BUFFER = ConfigData.MODIFY_BUFFER;
+    private float modify_buffer = ConfigData.MODIFY_BUFFER;
     private float interval_buffer = 0.2f;
 
     List<Pose> poses;

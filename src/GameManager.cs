@@ -35,7 +35,7 @@ public class GameManager : MonoBehaviour {
     private bool is_displaying_score_board;
 
     //  可變更時間限制的值
-    protected readonly float MODIFY_BUFFER = 5f;
+    protected readonly float MODIFY_BUFFER = ConfigData.MODIFY_BUFFER;
     protected float modify_buffer;
     protected float TOTAL_TIME;
     protected float ROUND_TIME;

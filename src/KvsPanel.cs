@@ -169,8 +169,6 @@ public class KvsPanel : ModeGamePanel
         List<Options> game_opts = new List<Options>();
         List<List<string>> kvs_paths_extra = new List<List<string>>();
 
-        int n_round = round_kvs_container.transform.childCount;
-
         if (game_type == GameType.Single)
         {
             Tuple<List<string>, List<Options>, List<string>> round_kvs = round_kvs_container.transform.GetComponentInChildren<RoundKvsPanel>().getRoundKvs();

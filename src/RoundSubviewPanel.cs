@@ -42,7 +42,7 @@ public class RoundSubviewPanel : ModeGamePanel
     // 为 panel 设置 round subview
     public void setRoundSubviews(List<int> subview_indexs, List<string> paths)
     {
-        int n_round = (int)(subview_indexs.Count / 3.0f);
+        int n_round = subview_indexs.Count / 3;
         int index;
         for (int i_round = 0; i_round < n_round; i_round++)
         {

@@ -50,7 +50,6 @@ public class SingleKvsEditor : ModGameEditor
 
     public string getSingleKvsPath()
     {
-        string res = key_fu.path;
-        return res;
+        return key_fu.path;
     }
 }

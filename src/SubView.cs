@@ -154,7 +154,7 @@ public class SubView : MonoBehaviour
 	}
 
 	public void addXComponent(Sprite sprite = null, Locate y_locate = Locate.YCenter, int jump = 0, float rate = 0.5f){
-		GameObject image_obj = Instantiate(image_prefab_obj) as GameObject;
+		GameObject image_obj = Instantiate(image_prefab_obj);
 		image_obj.transform.parent = x_axis_obj.transform;
 
 		Image image = image_obj.GetComponent<Image>();
@@ -229,7 +229,7 @@ public class SubView : MonoBehaviour
 	}
 
 	public void addYComponent(Sprite sprite = null, Locate x_locate = Locate.XCenter, int jump = 0, float rate = 0.5f){
-		GameObject image_obj = Instantiate(image_prefab_obj) as GameObject;
+		GameObject image_obj = Instantiate(image_prefab_obj);
 		image_obj.transform.parent = y_axis_obj.transform;
 
 		Image image = image_obj.GetComponent<Image>();
@@ -376,7 +376,7 @@ public class SubView : MonoBehaviour
 	}
 
 	public void addZComponent(Sprite sprite = null, Locate x_locate = Locate.XCenter, int jump = 0, float rate = 0.5f){
-		GameObject image_obj = Instantiate(image_prefab_obj) as GameObject;
+		GameObject image_obj = Instantiate(image_prefab_obj);
 		image_obj.transform.parent = z_axis_obj.transform;
 
 		Image image = image_obj.GetComponent<Image>();
@@ -459,7 +459,7 @@ public class SubView : MonoBehaviour
                 parent = z_axis_obj.transform;
                 break;
             }
-			GameObject image_obj = Instantiate(image_prefab_obj) as GameObject;
+			GameObject image_obj = Instantiate(image_prefab_obj);
 			image_obj.transform.parent = parent;
 			image_obj.GetComponent<Image>().sprite = sprite;
 

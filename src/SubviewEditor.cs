@@ -54,8 +54,6 @@ public class SubviewEditor : ModGameEditor
     public List<string> getRowSubviewPaths()
     {
         // 得到本 subview row 的 path 数组，长度为 3
-        List<string> path_regions = new List<string> { fu1.path, fu2.path, fu3.path };
-
-        return path_regions;
+        return new List<string> { fu1.path, fu2.path, fu3.path };
     }
 }

@@ -66,7 +66,7 @@ public class UtilsScene : MonoBehaviour
 
     private void checkModel(Pose pose, int file_index)
     {
-        string dir_path = System.IO.Path.Combine(Application.streamingAssetsPath, "MovementData"); ;
+        string dir_path = System.IO.Path.Combine(Application.streamingAssetsPath, "MovementData");
         dir_path = System.IO.Path.Combine(dir_path, pose.ToString());
         string[] file_paths = System.IO.Directory.GetFiles(dir_path);
 
@@ -149,7 +149,7 @@ public class UtilsScene : MonoBehaviour
                     }
                 }
 
-                Utils.log($"#{i} Pose: {pose}, accuracy: {Utils.listToString2(accuracy_record.ToList())}");
+                Utils.log($"#{i} Pose: {pose}, accuracy: {Utils.listToString2(accuracy_record)}");
             }
             i++;
         }
