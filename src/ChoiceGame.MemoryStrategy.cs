@@ -124,13 +124,13 @@ public partial class ChoiceGame : GameManager
                 detect_time = 0;
                 modify_buffer = MODIFY_BUFFER;
 
-                var left_value = CustomizationData.game_int["target"] - CustomizationData.game_int["answer"];
-                if (CustomizationData.game_int["left"] == left_value)
+                var remaining_value = CustomizationData.game_int["target"] - CustomizationData.game_int["answer"];
+                if (CustomizationData.game_int["left"] == remaining_value)
                 {
                     CustomizationData.game_label["correct"] = options.left;
                     CustomizationData.game_label["wrong"] = options.right;
                 }
-                else if (CustomizationData.game_int["right"] == left_value)
+                else if (CustomizationData.game_int["right"] == remaining_value)
                 {
                     CustomizationData.game_label["correct"] = options.right;
                     CustomizationData.game_label["wrong"] = options.left;

@@ -291,13 +291,13 @@ public partial class ChoiceGame : GameManager
 
     IEnumerator timeIsUpFeedbackDefault(string anchor = "")
     {
-        var (x, y) = question.getAnswer(round, number);
+        var (left_answer, right_answer) = question.getAnswer(round, number);
         var selection = "";
-        if (x == 1)
+        if (left_answer == 1)
         {
             selection = "left";
         }
-        else if (y == 1)
+        else if (right_answer == 1)
         {
             selection = "right";
         }

@@ -34,11 +34,11 @@ public class DetectTest1Label : MonoBehaviour {
     [Header("是否要調降門檻值")]
     public bool enable_threshold_modification;
 
-    public float MODIFY_BUFFER = 5f;
+    public float MODIFY_BUFFER = ConfigData.MODIFY_BUFFER;
 
     public float interval_buffer = 0.2f;
 
-    private float modify_buffer = 5f;
+    private float modify_buffer = ConfigData.MODIFY_BUFFER;
 
     private bool to_modify;
 
@@ -61,9 +61,9 @@ public class DetectTest1Label : MonoBehaviour {
         });
         dm.debug_gap = new Float_nList(1);
 
-        List<PoseLabel> temp = new List<PoseLabel>();
-        temp.Add(label_to_detect);
-        dm.loadMultiPostures(temp);
+        List<PoseLabel> labels = new List<PoseLabel>();
+        labels.Add(label_to_detect);
+        dm.loadMultiPostures(labels);
         poses_to_detect = Linker.labelToPoses(label_to_detect);
 
         pm.init(1);

@@ -36,11 +36,11 @@ public class DetectTestNLabels : MonoBehaviour {
     [Header("是否要調降門檻值")]
     public bool enable_threshold_modification;
 
-    public float MODIFY_BUFFER = 5f;
+    public float MODIFY_BUFFER = ConfigData.MODIFY_BUFFER;
 
     public float interval_buffer = 0.2f;
 
-    private float modify_buffer = 5f;
+    private float modify_buffer = ConfigData.MODIFY_BUFFER;
 
     private bool to_modify;
 
@@ -56,7 +56,7 @@ public class DetectTestNLabels : MonoBehaviour {
 
     // Start is called before the first frame update
     void Start() {
-        dm.addOnMatchedListener(OnMatchedListener);
+        dm.addOnMatchedListener(onMatchedListener);
         dm.onAllResourcesLoaded.AddListener(() => {
             StartCoroutine(detectionTest());
             can_update_debug_message = true;
@@ -127,7 +127,7 @@ public class DetectTestNLabels : MonoBehaviour {
         detect_time += Time.deltaTime;
     }
 
-    void OnMatchedListener(int index) {
+    void onMatchedListener(int index) {
         Utils.log("OnMatched!");
         matched = true;
         dm.stopRecord(true);

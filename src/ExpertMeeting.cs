@@ -91,8 +91,7 @@ public class ExpertMeeting : MonoBehaviour {
 
     public async Task loadMultiPosture(PoseLabel label) {
         Utils.log($"(label: {label})");
-        List<Pose> poses = Linker.labelToPoses(label);
-        foreach (Pose pose in poses) {
+        foreach (Pose pose in Linker.labelToPoses(label)) {
             Utils.log($"loading {pose}");
             await mp.loadMultiPosture(pose);
         }
@@ -148,20 +147,20 @@ public class ExpertMeeting : MonoBehaviour {
 
     private void computeAccuracy(List<Posture> base_postures, List<Posture> compare_postures, List<HumanBodyBones> comparing_parts, ref CSharpExpansion.NumList<double> accuracy) {
         int n_compare = compare_postures.Count;
-        CSharpExpansion.NumList<double> temp = 
+        CSharpExpansion.NumList<double> key_accuracy = 
             new CSharpExpansion.NumList<double>(ConfigData.n_posture);
         for (int k = 0; k < n_compare; k++) {
             Posture compare_posture = compare_postures[k];
-            CSharpExpansion.NumList<double> temp_1 = 
+            CSharpExpansion.NumList<double> posture_accuracy = 
                 new CSharpExpansion.NumList<double>(ConfigData.n_posture);
             for (int l = 0; l < ConfigData.n_posture; l++) {
                 double acc = getAccuracy(compare_posture, base_postures[l], comparing_parts);
-                temp_1.Add(acc);
+                posture_accuracy.Add(acc);
             }
-            var index_max = temp_1.GetMaxValueIndex();
-            temp[index_max.Item1] = index_max.Item2;
+            var index_max = posture_accuracy.GetMaxValueIndex();
+            key_accuracy[index_max.Item1] = index_max.Item2;
             if (k >= ConfigData.n_posture - 1) {
-                accuracy.Add(temp.Mean(4));
+                accuracy.Add(key_accuracy.Mean(4));
             }
         }
     }

@@ -214,7 +214,7 @@ public class GameConfig
     }
 
     public
-    bool isInvalidRecorder(GameConfigRecorder recorder)
+    bool isValidRecorder(GameConfigRecorder recorder)
     {
 
         int tag = GetConfigTag(recorder.game_type, recorder.scene_type, recorder.shuffle, recorder.is_movable);
@@ -608,8 +608,7 @@ public class GameConfig
                 for (int j = 0; j < n_sprite; j++)
                 {
                     int index = indexs[i][j];
-                    Sprite temp = unique_sprites[index];
-                    one_group.Add(temp);
+                    one_group.Add(unique_sprites[index]);
                 }
                 sprites.Add(one_group);
             }

@@ -202,8 +202,8 @@ public class GameConfigRecorder{
         List<List<int>> key_indexs,
         List<Options> values,
         List<string> sprite_values,
-        List<string> values_sizes,
-        List<List<int>> sprite_values_index,
+        List<string> sprite_value_sizes,
+        List<List<int>> sprite_value_indexs,
 
 
         int n_forward,
@@ -243,8 +243,8 @@ public class GameConfigRecorder{
         this.key_indexs = key_indexs;
         this.values = values;
         this.sprite_values = sprite_values;
-        this.sprite_value_sizes = values_sizes;
-        this.sprite_value_indexs = sprite_values_index;
+        this.sprite_value_sizes = sprite_value_sizes;
+        this.sprite_value_indexs = sprite_value_indexs;
         this.n_forward = n_forward;
         this.single_scale = single_scale;
         this.shuffle = shuffle;
@@ -403,7 +403,7 @@ public class GameConfigRecorder{
         List<List<int>> indexs = new List<List<int>>();
 
         List<int> tmp_indexs;
-        int idx, num_of_path = 0;
+        int num_of_path = 0;
         var path_idxs = new Dictionary<string, int>();
         foreach(var sub_paths in multi_paths){
             tmp_indexs = new List<int>();
@@ -413,8 +413,7 @@ public class GameConfigRecorder{
                     path_idxs.Add(path, num_of_path);
                     num_of_path ++;
                 }
-                idx = path_idxs[path];
-                tmp_indexs.Add(idx);
+                tmp_indexs.Add(path_idxs[path]);
             }
             indexs.Add(tmp_indexs);
         }

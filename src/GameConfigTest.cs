@@ -164,14 +164,14 @@ public class GameConfigTest : Test {
 		Utils.log ("config_name: " + config_name);
 		var config = await GameConfig.load (config_name);
 		Utils.log ("GameConfig loaded.");
-		Question answers = new ChoiceQuestion (config.sprite_keys, config.values, config.sprite_values, config.shuffle);;
+		Question answers = new ChoiceQuestion (config.sprite_keys, config.values, config.sprite_values, config.shuffle);
 		Utils.log ("answers: " + Utils.listToString2 (answers.getAnswers ()));
 		var total_numbers = answers.getTotalNumber ();
 		for (int round = 0, rounds = total_numbers.Count; round < rounds; round++) {
 			int numbers = total_numbers [round];
 			for (int number = 0; number < numbers; number++) {
-				var x = answers.getChoice (round, number);
-				Utils.log ($"round: {round}, number: {number}, left: {x.Item2.left}, right: {x.Item2.right}");
+				var choice = answers.getChoice (round, number);
+				Utils.log ($"round: {round}, number: {number}, left: {choice.Item2.left}, right: {choice.Item2.right}");
 			}
 		}
 		// 背景
@@ -180,11 +180,11 @@ public class GameConfigTest : Test {
 		int total_round = answers.getTotalRound ();
 		List<int> total_number = answers.getTotalNumber ();
 		Utils.log ($"round: {total_round}, numbers: {Utils.listToString(total_number)}");
-		var y = answers.getChoice (1, 0);
-		Utils.log ($"left: {y.Item2.left}, right: {y.Item2.right}");
+		var shown_choice = answers.getChoice (1, 0);
+		Utils.log ($"left: {shown_choice.Item2.left}, right: {shown_choice.Item2.right}");
 		// 记忆
 		View.onSwitchSprite.Invoke (EView.TopScroll, "on");
-		View.onChangeSprite.Invoke (EView.TopScroll, y.Item1.question);
+		View.onChangeSprite.Invoke (EView.TopScroll, shown_choice.Item1.question);
 		// 闯关
 		View.onSwitchSprite.Invoke (EView.Correct, "on");
 		View.onChangeSprite.Invoke (EView.Correct, config.correct_image);
@@ -242,14 +242,14 @@ public class GameConfigTest : Test {
 	async Task testChoiceMotionlessNone () {
 		Utils.log ("config_name: " + config_name);
 		var config = await GameConfig.load (config_name);
-		Question answers = new ChoiceQuestion (config.sprite_keys, config.values, config.sprite_values, config.shuffle);;
+		Question answers = new ChoiceQuestion (config.sprite_keys, config.values, config.sprite_values, config.shuffle);
 		Utils.log ("answers: " + Utils.listToString2 (answers.getAnswers ()));
 		var total_numbers = answers.getTotalNumber ();
 		for (int round = 0, rounds = total_numbers.Count; round < rounds; round++) {
 			int numbers = total_numbers [round];
 			for (int number = 0; number < numbers; number++) {
-				var x = answers.getChoice (round, number);
-				Utils.log ($"round: {round}, number: {number}, left: {x.Item2.left}, right: {x.Item2.right}");
+				var choice = answers.getChoice (round, number);
+				Utils.log ($"round: {round}, number: {number}, left: {choice.Item2.left}, right: {choice.Item2.right}");
 			}
 		}
 		// 背景
@@ -258,15 +258,15 @@ public class GameConfigTest : Test {
 		int total_round = answers.getTotalRound ();
 		List<int> total_number = answers.getTotalNumber ();
 		Utils.log ($"round: {total_round}, numbers: {Utils.listToString(total_number)}");
-		var y = answers.getChoice (2, 0);
-		Utils.log ($"left: {y.Item2.left}, right: {y.Item2.right}");
+		var shown_choice = answers.getChoice (2, 0);
+		Utils.log ($"left: {shown_choice.Item2.left}, right: {shown_choice.Item2.right}");
 		// 闯关
 		View.onSwitchSprite.Invoke (EView.TopScroll, "on");
 		View.onSwitchSprite.Invoke (EView.LeftScroll, "on");
 		View.onSwitchSprite.Invoke (EView.RightScroll, "on");
-		View.onChangeSprite.Invoke (EView.TopScroll, y.Item1.question);
-		View.onChangeSprite.Invoke (EView.LeftScroll, y.Item1.left);
-		View.onChangeSprite.Invoke (EView.RightScroll, y.Item1.right);
+		View.onChangeSprite.Invoke (EView.TopScroll, shown_choice.Item1.question);
+		View.onChangeSprite.Invoke (EView.LeftScroll, shown_choice.Item1.left);
+		View.onChangeSprite.Invoke (EView.RightScroll, shown_choice.Item1.right);
 		View.onSwitchSprite.Invoke (EView.Wrong, "on");
 		View.onChangeSprite.Invoke (EView.Wrong, config.wrong_image);
 		am.playOnLoop (config.background_music);

@@ -21,8 +21,8 @@ public class GameEditor : MonoBehaviour {
             game_type.options.Add(new Dropdown.OptionData(StoryPanel.game_type_array.GetValue(i).ToString()));
         }
 
-        game_name_input.onValueChanged.AddListener((string story_name)=>{
-            StoryPanel.onParamChanged.Invoke(gameObject.name, "name", story_name);
+        game_name_input.onValueChanged.AddListener((string game_name)=>{
+            StoryPanel.onParamChanged.Invoke(gameObject.name, "name", game_name);
         });
 
         game_type.onValueChanged.AddListener((int index)=>{

@@ -77,8 +77,8 @@ public class ModeGamePanel : MonoBehaviour
 
     public void removeChildren(Transform parent)
     {
-        int kvs_count = parent.childCount;
-        for (int i = 0; i < kvs_count; i++)
+        int children_count = parent.childCount;
+        for (int i = 0; i < children_count; i++)
         {
             Destroy(parent.GetChild(i).gameObject);
         }

@@ -233,7 +233,7 @@ public class ChoiceQuestion : Question
         HashSet<PoseLabel> curr_label_counter = new HashSet<PoseLabel>();
         List<(Choice, Options)> choice_options;
         List<(int, int)> curr_answers;
-        List<Sprite> curr_sprites_array, rcss;
+        List<Sprite> curr_sprites_array, curr_sprite_values;
         Choice choice;
         Options options;
         System.Random rnd = new System.Random();
@@ -242,12 +242,12 @@ public class ChoiceQuestion : Question
             curr_sprites_array = keys[i];
             if (sprite_values == null)
             {
-                rcss = null;
+                curr_sprite_values = null;
                 Utils.log("sprite_values == null");
             }
             else
             {
-                rcss = sprite_values[i];
+                curr_sprite_values = sprite_values[i];
             }
             curr_count = curr_sprites_array.Count;
             NUMBERS.Add(curr_count);
@@ -271,23 +271,24 @@ public class ChoiceQuestion : Question
             for (j = 0; j < curr_count; j++)
             {
                 // On a draw below p the answer is (1, 0) and the left slot is correct; otherwise
-                // it is (0, 1) and the right slot is correct. In both branches rcss[2j] goes into
-                // the correct slot and rcss[2j+1] into the other.
+                // it is (0, 1) and the right slot is correct. In both branches
+                // curr_sprite_values[2j] goes into the correct slot and curr_sprite_values[2j+1]
+                // into the other.
                 if (rnd.NextDouble() < p)
                 {
-                    if (rcss == null)
+                    if (curr_sprite_values == null)
                         choice = new Choice { question = curr_sprites_array[j], left = null, right = null };
                     else
-                        choice = new Choice { question = curr_sprites_array[j], left = rcss[2 * j], right = rcss[2 * j + 1] };
+                        choice = new Choice { question = curr_sprites_array[j], left = curr_sprite_values[2 * j], right = curr_sprite_values[2 * j + 1] };
                     curr_answers.Add((1, 0));
                     Utils.log("round: " + i.ToString() + ", num: " + j.ToString() + ", " + "(1, 0)");
                 }
                 else
                 {
-                    if (rcss == null)
+                    if (curr_sprite_values == null)
                         choice = new Choice { question = curr_sprites_array[j], left = null, right = null };
                     else
-                        choice = new Choice { question = curr_sprites_array[j], left = rcss[2 * j + 1], right = rcss[2 * j] };
+                        choice = new Choice { question = curr_sprites_array[j], left = curr_sprite_values[2 * j + 1], right = curr_sprite_values[2 * j] };
                     curr_answers.Add((0, 1));
                     Utils.log("round: " + i.ToString() + ", num: " + j.ToString() + ", " + "(0, 1)");
                 }
@@ -309,11 +310,11 @@ public class ChoiceQuestion : Question
             List<List<(Choice, Options)>> tmp_q = new List<List<(Choice, Options)>>();
             List<List<(int, int)>> tmp_a = new List<List<(int, int)>>();
             j = 0;
-            foreach (int i1 in shuffled_idxs)
+            foreach (int original_round in shuffled_idxs)
             {
-                tmp_q.Add(questions[i1]);
-                tmp_a.Add(answers[i1]);
-                NUMBERS[j++] = questions[i1].Count;
+                tmp_q.Add(questions[original_round]);
+                tmp_a.Add(answers[original_round]);
+                NUMBERS[j++] = questions[original_round].Count;
             }
             questions = tmp_q;
             answers = tmp_a;

@@ -47,8 +47,6 @@ public class SingleGame : GameManager
             }
         }
 
-        Customization customization = config.customization;
-
         // Set the behaviors
         gamePlaying = new GameProcess(gamePlayingDefault);
         afterSelection = new GameProcess(afterSelectionDefault);
@@ -125,13 +123,13 @@ public class SingleGame : GameManager
                 Utils.log(string.Format("round: {0}, number: {1}", round, number));
                 number_time = 0;
 
-                var q_sq = question.getQuestion(round, number);
+                var ques = question.getQuestion(round, number);
                 switch (config.scene_type) {
                     case SceneType.Motionless:
                         // Only the still mode shows the question picture in the top scroll;
                         // scrolling modes already carry it among the subview components.
                         View.onSwitchSprite.Invoke(EView.TopScroll, "on");
-                        View.onChangeSprite.Invoke(EView.TopScroll, q_sq.Item1);
+                        View.onChangeSprite.Invoke(EView.TopScroll, ques.Item1);
                         break;
                     default:
                         break;
@@ -139,7 +137,7 @@ public class SingleGame : GameManager
 
                 options = new Options()
                 {
-                    left = q_sq.Item2,
+                    left = ques.Item2,
                     right = PoseLabel.None
                 };
 
@@ -301,8 +299,7 @@ public class SingleGame : GameManager
     /// </summary>
     IEnumerator afterSelectionDefault(string selection)
     {
-        SceneType scene_type = config.scene_type;
-        switch(scene_type) {
+        switch(config.scene_type) {
             default:
                 break;
         }

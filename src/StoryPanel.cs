@@ -193,14 +193,14 @@ public class StoryPanel : ModeGamePanel
 
                 // (已知 config_name) 目标： 构造 game：config_name(已知), game_type(已知), customization(none), game_name(已知), file_path(已知)
 
-                GameStruct ge = game_dict[child_name];
+                GameStruct game = game_dict[child_name];
                 GameStruct child_result = new GameStruct
                 {
-                    config_name = ge.config_name,
-                    game_type = ge.game_type,
+                    config_name = game.config_name,
+                    game_type = game.game_type,
                     customization = Customization.None,
-                    game_name = ge.game_name,
-                    file_path = ge.file_path,
+                    game_name = game.game_name,
+                    file_path = game.file_path,
                 };
 
                 child_results.Add(child_result);

@@ -22,13 +22,13 @@ public class SubScreneCompoment : MonoBehaviour
 	}
 
 	public void moveRateOfXTrack(float rate = 1.0f){
-		float height = 960f * rate;
+		float distance = 960f * rate;
 		StartCoroutine(
 			SubView.moveIEnumerator(
 				gameObject, 
 				-1 * Vector3.right, 
-				height, 
-				100f, 
+				distance, 
+				ConfigData.smooth_moving_step, 
 				SceneType.XAxis
 			)
 		);
@@ -47,13 +47,13 @@ public class SubScreneCompoment : MonoBehaviour
 	}
 
 	public void moveRateOfYTrack(float rate = 1.0f){
-		float width = 540f * rate;
+		float distance = 540f * rate;
 		StartCoroutine(
 			SubView.moveIEnumerator(
 				gameObject, 
 				-1 * Vector3.up, 
-				width, 
-				100f, 
+				distance, 
+				ConfigData.smooth_moving_step, 
 				SceneType.YAxis
 			)
 		);
@@ -93,13 +93,13 @@ public class SubScreneCompoment : MonoBehaviour
 		if (is_backward) {
 			direction *= -1; // backward
 		}
-		float height = direction.magnitude * rate;
+		float distance = direction.magnitude * rate;
 
 		StartCoroutine(
 			SubView.moveIEnumerator(
 				gameObject, 
 				direction, 
-				height, 
+				distance, 
 				ConfigData.smooth_moving_step, 
 				SceneType.ZAxis
 			)

@@ -19,31 +19,31 @@ public class TestRoundKVSPanel : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         if (Input.GetKeyDown(KeyCode.B)) {
-            var temp = kvs_panel.getKvs();
+            var kvs = kvs_panel.getKvs();
             // Single
             if(recorder.game_type == GameType.Single) {
-                for(int i = 0; i < temp.Item1.Count; i++) {
-                    for(int j = 0; j < temp.Item1[i].Count; j++) {
-                        Utils.log($"key {j}: {temp.Item1[i][j]}");
+                for(int i = 0; i < kvs.Item1.Count; i++) {
+                    for(int j = 0; j < kvs.Item1[i].Count; j++) {
+                        Utils.log($"key {j}: {kvs.Item1[i][j]}");
                     }
                 }
-                for (int i = 0; i < temp.Item2.Count; i++) {
-                    Utils.log($"value : {temp.Item2[i]}");
+                for (int i = 0; i < kvs.Item2.Count; i++) {
+                    Utils.log($"value : {kvs.Item2[i]}");
                 }
             } else if(recorder.game_type == GameType.Choice) {
-                int n_round = temp.Item1.Count;
+                int n_round = kvs.Item1.Count;
                 Utils.log($"n_round: {n_round}");
-                for (int i = 0; i < temp.Item1.Count; i++) {
-                    for (int j = 0; j < temp.Item1[i].Count; j++) {
-                        Utils.log($"Round {i}, key {j}: {temp.Item1[i][j]}");
+                for (int i = 0; i < kvs.Item1.Count; i++) {
+                    for (int j = 0; j < kvs.Item1[i].Count; j++) {
+                        Utils.log($"Round {i}, key {j}: {kvs.Item1[i][j]}");
                     }
                 }
-                for (int i = 0; i < temp.Item2.Count; i++) {
-                    Utils.log($"Round {i}, value : {temp.Item2[i]}");
+                for (int i = 0; i < kvs.Item2.Count; i++) {
+                    Utils.log($"Round {i}, value : {kvs.Item2[i]}");
                 }
-                for (int i = 0; i < temp.Item3.Count; i++) {
-                    for (int j = 0; j < temp.Item3[i].Count; j++) {
-                        Utils.log($"Round {i}, sprite value {j}: {temp.Item3[i][j]}");
+                for (int i = 0; i < kvs.Item3.Count; i++) {
+                    for (int j = 0; j < kvs.Item3[i].Count; j++) {
+                        Utils.log($"Round {i}, sprite value {j}: {kvs.Item3[i][j]}");
                     }
                 }
 

@@ -44,8 +44,8 @@ public class View : MonoBehaviour
 	public GameObject score_board_obj;
 	private ScoreBoard score_board;
 
-	public static readonly Vector3 left_scroll_origin = new Vector3(-700, -0, 0);
-	public static readonly Vector3 right_scroll_origin = new Vector3(700, -0, 0);
+	public static readonly Vector3 left_scroll_origin = new Vector3(-700, 0, 0);
+	public static readonly Vector3 right_scroll_origin = new Vector3(700, 0, 0);
 	public static readonly Vector3 scroll_origin_szie = new Vector3(300, 300, 0);
 	public static readonly Vector3 scroll_zaxis_szie = new Vector3(150, 150, 0);
 
@@ -283,9 +283,9 @@ public class View : MonoBehaviour
 		});
 
 		// 控制角色模型的lane移动
-		onMoving.AddListener((string mouko) =>
+		onMoving.AddListener((string direction) =>
 		{
-			move(mouko);
+			move(direction);
 		});
 
 		// 用于展示gui信息
@@ -408,11 +408,11 @@ public class View : MonoBehaviour
 		Utils.log(string.Format("width: {0:F4}, r: {1:F4}, display_height: {2:F4}", orthogonal_width, r, height));
 	}
 
-	public void move(string mokou)
+	public void move(string direction)
 	{
-		Utils.log(string.Format("mokou: {0}, track: {1}", mokou, track));
+		Utils.log(string.Format("mokou: {0}, track: {1}", direction, track));
 
-		switch (mokou)
+		switch (direction)
 		{
 			case "left":
 				if (track == 0)
@@ -469,32 +469,32 @@ public class View : MonoBehaviour
 		}
 
 		is_moving = true;
-		float x_start = 0, y, x_end = 0, x_stop = 0;
+		float x_apex = 0, y, x_from = 0, x_stop = 0;
 
 		if (track == 1)
 		{
-			x_end = 0;
+			x_from = 0;
 			x_stop = x0;
-			x_start = x1;
+			x_apex = x1;
 		}
 		else if (track == 2)
 		{
-			x_end = x4;
+			x_from = x4;
 			x_stop = 0;
-			x_start = x3;
+			x_apex = x3;
 		}
 
 		// A move queued while the model already reached the outer track leaves it there.
 		track = Mathf.Max(track - 1, 0);
 
-		for (float x = x_end; x > x_stop;)
+		for (float x = x_from; x > x_stop;)
 		{
 			x -= step;
 			if (x - x_stop < 0.05f)
 			{
 				x = x_stop;
 			}
-			y = yFunc(x, a, x_start, c) + Y_REGULATION;
+			y = yFunc(x, a, x_apex, c) + Y_REGULATION;
 			display_obj.transform.position = new Vector3(x, y, Z_POSITION);
 			yield return new WaitForSeconds(ConfigData.moving_interval);
 		}
@@ -511,32 +511,32 @@ public class View : MonoBehaviour
 
 		is_moving = true;
 
-		float x_start = 0, y, x_end = 0, x_stop = 0;
+		float x_apex = 0, y, x_from = 0, x_stop = 0;
 
 		if (track == 1)
 		{
-			x_end = 0;
+			x_from = 0;
 			x_stop = x4;
-			x_start = x3;
+			x_apex = x3;
 		}
 		else if (track == 0)
 		{
-			x_end = x0;
+			x_from = x0;
 			x_stop = 0;
-			x_start = x1;
+			x_apex = x1;
 		}
 
 		// A move queued while the model already reached the outer track leaves it there.
 		track = Mathf.Min(track + 1, 2);
 
-		for (float x = x_end; x < x_stop;)
+		for (float x = x_from; x < x_stop;)
 		{
 			x += step;
 			if (x_stop - x < 0.05f)
 			{
 				x = x_stop;
 			}
-			y = yFunc(x, a, x_start, c) + Y_REGULATION;
+			y = yFunc(x, a, x_apex, c) + Y_REGULATION;
 			display_obj.transform.position = new Vector3(x, y, Z_POSITION);
 			yield return new WaitForSeconds(ConfigData.moving_interval);
 		}
@@ -558,7 +558,7 @@ public class View : MonoBehaviour
 
 		float x_start = 0;
 		float x_stop = x0;
-		float x_stop0 = x1;
+		float x_apex = x1;
 
 		for (float x = x_start; x > x_stop;)
 		{
@@ -567,7 +567,7 @@ public class View : MonoBehaviour
 			{
 				x = x_stop;
 			}
-			y = yFunc(x, a, x_stop0, c) + Y_REGULATION;
+			y = yFunc(x, a, x_apex, c) + Y_REGULATION;
 			display_obj.transform.position = new Vector3(current_x, y, Z_POSITION);
 			yield return new WaitForSeconds(ConfigData.moving_interval);
 		}
